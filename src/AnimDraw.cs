@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using NewRules;
+using static NewRules;
 
 /// <summary>
 /// Reveals the board. Locations and lines start hidden. Seed locations appear after their delay,

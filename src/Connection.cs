@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using NaughtyAttributes;
 
 public class Connection : MonoBehaviour
 {
@@ -93,6 +92,12 @@ public class Connection : MonoBehaviour
 
     [ContextMenu("Make Two Way Connections")]
     void HelperMakeTwoWayConnections() {
+        foreach (GameObject n in next) {
+            Connection c = n.GetComponent<Connection>();
+            if (System.Array.IndexOf(c.next, gameObject) < 0) {
+                c.next = c.next.Concat(new[] { gameObject }).ToArray();
+            }
+        }
     }
 
     [ContextMenu("Log Attachments")]

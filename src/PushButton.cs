@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using Unity.Linq;
 
 /// <summary>
 /// While pressed, switches its lines on or off and animates the connection renderers.

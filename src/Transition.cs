@@ -22,7 +22,7 @@ public abstract class Transition : MonoBehaviour
 
 	protected virtual void OnDisable()
 	{
-		current = this;
+		current = null;
 
 		SceneManager.sceneLoaded -= OnSceneLoaded;
 	}
