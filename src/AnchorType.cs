@@ -1,0 +1,6 @@
+public enum AnchorType
+{
+	UpperLeft,		UpperCenter,		UpperRight,
+	MiddleLeft,		MiddleCenter,		MiddleRight,
+	LowerLeft,		LowerCenter,		LowerRight,
+}

@@ -1,0 +1,5 @@
+public enum OrientationType
+{
+    Portrait,
+    Landscape
+}

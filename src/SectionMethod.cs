@@ -1,0 +1,5 @@
+public enum SectionMethod
+{
+	Unconstrained,
+	Clamp,
+}
