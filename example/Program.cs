@@ -26,7 +26,7 @@ public static class Program
             foreach (char c in arg.ToUpperInvariant())
             {
                 KeyCode key;
-                if (!Enum.TryParse(c.ToString(), out key))
+                if (!char.IsLetter(c) || !Enum.TryParse(c.ToString(), out key))
                 {
                     Console.WriteLine("unknown key " + c);
                     continue;

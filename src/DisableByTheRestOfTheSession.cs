@@ -12,6 +12,12 @@ public class DisableByTheRestOfTheSession : MonoBehaviour
     [SerializeField]
     string m_Key = "";
 
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+    static void ResetSession()
+    {
+        shown.Clear();
+    }
+
     void Start()
     {
         if (!shown.Add(m_Key))

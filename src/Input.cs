@@ -8,16 +8,18 @@ public static class Input
 {
     public static bool enableInput = true;
 
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
+    static void ResetSession()
+    {
+        enableInput = true;
+    }
+
     /// <summary>
     /// Any key or mouse button held, or any finger on the screen.
     /// </summary>
     public static bool anyInput
     {
-        get
-        {
-            return enableInput && (UnityEngine.Input.anyKey || UnityEngine.Input.touchCount > 0
-                || UnityEngine.Input.GetMouseButton(0) || UnityEngine.Input.GetMouseButton(1) || UnityEngine.Input.GetMouseButton(2));
-        }
+        get { return enableInput && (UnityEngine.Input.anyKey || UnityEngine.Input.touchCount > 0); }
     }
 
     public static bool anyKeyDown
