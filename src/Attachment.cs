@@ -17,7 +17,9 @@ public class Attachment : MonoBehaviour
                 _currentConnection.RemoveAttachment(this);
             }
             _currentConnection = value;
-            _currentConnection.AddAttachment(this);
+            if (_currentConnection) {
+                _currentConnection.AddAttachment(this);
+            }
         }
     }
 }

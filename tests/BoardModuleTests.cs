@@ -1,0 +1,452 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class BoardModuleTests : IDisposable
+{
+    public BoardModuleTests()
+    {
+        Engine.Reset();
+        Input.enableInput = true;
+    }
+
+    // A camera pan leaves NewRules' static last camera pose set: the next level loaded would pan.
+    public void Dispose()
+    {
+        typeof(NewRules).GetField("lastCameraParams", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Input.enableInput = true;
+    }
+
+    static void Load(Action build, int frames = 2)
+    {
+        Engine.scenes["Level1"] = build;
+        SceneManager.LoadScene("Level1");
+        Engine.Frame(frames);
+    }
+
+    static void Board()
+    {
+        Level.MakeCamera();
+        Level.MakeRules();
+    }
+
+    static Location Loc(string name, float x, float y) => Level.MakeLocation(name, new Vector3(x, y, 0));
+
+    static void Wait(float seconds) => Engine.Frame(Mathf.CeilToInt(seconds * 60));
+
+    static void Key(KeyCode key)
+    {
+        UnityEngine.Input.Press(key);
+        Engine.Frame();
+        UnityEngine.Input.Release(key);
+        for (int i = 0; i < 600 && Player.waitCounter > 0; i++) Engine.Frame();
+        Engine.Frame(2);
+    }
+
+    static T Put<T>(Location at, params (string field, object value)[] fields) where T : Component
+    {
+        var o = new GameObject(typeof(T).Name);
+        o.SetActive(false);
+        o.transform.SetParent(at.transform, false);
+        var c = o.AddComponent<T>();
+        foreach (var f in fields) Engine.Set(c, f.field, f.value);
+        o.SetActive(true);
+        return c;
+    }
+
+    static LineRenderer Wire()
+    {
+        var wire = new GameObject("Wire").AddComponent<LineRenderer>();
+        wire.sharedMaterial = new Material((Shader)null);
+        return wire;
+    }
+
+    static float Cutoff(LineRenderer wire) => wire.sharedMaterial.GetFloat("_Cutoff");
+
+    static string Log(Action action)
+    {
+        TextWriter o = Console.Out, e = Console.Error;
+        var w = new StringWriter();
+        Console.SetOut(w);
+        Console.SetError(w);
+        try { action(); } finally { Console.SetOut(o); Console.SetError(e); }
+        return w.ToString();
+    }
+
+    // Job 10: a Locker locks and tints the entering player; an Unlocker frees it while occupied.
+    [Fact]
+    public void LockerLocksPlayerWhileUnlockerIsEmpty()
+    {
+        Player p0 = null;
+        SpriteRenderer tint = null;
+        Load(() =>
+        {
+            Board();
+            Location a = Loc("A", 0, 0), b = Loc("B", 2, 0), v = Loc("V", 0, -3), u = Loc("U", 0, -5);
+            Level.MakeLine("AB", a, b);
+            Level.MakeLine("VU", v, u);
+            tint = new GameObject("Tint").AddComponent<SpriteRenderer>();
+            var locker = Put<Locker>(b, ("m_SpriteRenderer", tint));
+            Put<Unlocker>(u, ("lockers", new List<Locker> { locker }));
+            p0 = Level.MakePlayer(a, 0);
+            Level.MakePlayer(v, 1);
+        });
+        Key(KeyCode.D);
+        Wait(0.2f);
+        Assert.True(p0.ignoreInput);
+        Assert.Equal(p0.spriteRenderer.color, tint.color);
+        Key(KeyCode.A);
+        Assert.Equal("B", p0.currentLocation.name);
+        Key(KeyCode.X); // the other player steps on the unlocker
+        Wait(0.2f);
+        Assert.False(p0.ignoreInput);
+        Assert.Equal(Color.white, tint.color);
+        Key(KeyCode.W); // and leaves it
+        Assert.True(p0.ignoreInput);
+    }
+
+    // Job 11: a PushButton opens its line while pressed (or for good with keepState), tweens its
+    // connection and drives its animators.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void PushButtonOpensItsLine(bool keepState)
+    {
+        Line gate = null;
+        Player p = null;
+        LineRenderer wire = null;
+        Animator door = null;
+        Load(() =>
+        {
+            Board();
+            Location a = Loc("A", 0, 0), b = Loc("B", 2, 0), c = Loc("C", 2, 2);
+            Level.MakeLine("AB", a, b);
+            gate = Level.MakeLine("BC", b, c);
+            Level.MakeLine("CD", c, Loc("D", 4, 2)); // C keeps a way out: a location with none throws on input
+            wire = Wire();
+            door = new GameObject("Door").AddComponent<Animator>();
+            door.AddBehaviour<AnimatorStateDisableOnExit>();
+            Put<PushButton>(b, ("lines", new[] { gate }), ("conectionsList", new List<LineRenderer> { wire }),
+                ("animators", new[] { door }), ("keepState", keepState));
+            p = Level.MakePlayer(a, 0);
+        });
+        Wait(0.3f);
+        Assert.False(gate.enabled);
+        Assert.Equal(0f, Cutoff(wire));
+        Key(KeyCode.D);
+        Wait(0.3f);
+        Assert.True(gate.enabled);
+        Assert.Equal(1f, Cutoff(wire));
+        Assert.True(door.GetBool("State"));
+        Assert.Equal(!keepState, door.GetBehaviour<AnimatorStateDisableOnExit>().ignore);
+        Key(KeyCode.W);
+        Key(KeyCode.X);
+        Wait(0.3f);
+        Assert.Equal(keepState ? "B" : "C", p.currentLocation.name);
+        Assert.Equal(keepState, gate.enabled);
+        Assert.Equal(keepState ? 1f : 0f, Cutoff(wire));
+        Assert.Equal(keepState, door.GetBool("State"));
+    }
+
+    static Goal LitGoal(Location at, int index, int layer)
+    {
+        Goal goal = Level.MakeGoal(at, index);
+        goal.gameObject.layer = layer;
+        goal.gameObject.AddComponent<BoxCollider2D>();
+        return goal;
+    }
+
+    // Job 12: entering a Trap blasts and resets the goals within its radius on its layers.
+    [Fact]
+    public void TrapResetsGoalsInRadiusOnItsLayers()
+    {
+        Goal near = null, otherLayer = null, far = null;
+        Trap trap = null;
+        Load(() =>
+        {
+            Board();
+            Location a = Loc("A", 0, 0), b = Loc("B", 2, 0);
+            Level.MakeLine("AB", a, b);
+            var blast = Engine.Prefab("Blast");
+            trap = Put<Trap>(b, ("m_BlastPrefab", blast.AddComponent<ParticleSystem>()));
+            near = LitGoal(Loc("N", 3, 1), 0, 0);
+            otherLayer = LitGoal(Loc("M", 2, 1), 0, 9);
+            far = LitGoal(Loc("F", 6, 0), 0, 0);
+            LitGoal(Loc("U", -6, 0), 1, 0); // never lit: the puzzle stays open
+            Level.MakePlayer(a, 0);
+        });
+        foreach (Goal g in new[] { near, otherLayer, far }) g.SetState(true);
+        Key(KeyCode.D);
+        Assert.False(near.state);
+        Assert.True(otherLayer.state);
+        Assert.True(far.state);
+        Assert.NotNull(trap.GetComponentInChildren<ParticleSystem>());
+    }
+
+    static Location Shown(string name, float x, bool seed)
+    {
+        Location l = Loc(name, x, 0);
+        var visuals = new GameObject(name + " visuals");
+        visuals.transform.SetParent(l.transform, false);
+        Engine.Set(l, "m_Visuals", visuals);
+        Engine.Set(l, "m_Seed", seed);
+        return l;
+    }
+
+    // Job 13: AnimDraw reveals the board from its seed; PushButton and Unlocker wait for isAnimDone.
+    [Fact]
+    public void AnimDrawRevealsBoardFromSeed()
+    {
+        NewRules rules = null;
+        Location a = null, b = null, c = null;
+        Line ab = null;
+        Player p = null;
+        LineRenderer wire = null;
+        Load(() =>
+        {
+            Level.MakeCamera();
+            rules = Level.MakeRules(false);
+            Engine.Set(rules.gameObject.AddComponent<AnimDraw>(), "materialTemplate", new Material((Shader)null));
+            rules.gameObject.SetActive(true);
+            a = Shown("A", 0, true);
+            b = Shown("B", 2, false);
+            c = Shown("C", 4, false);
+            ab = Level.MakeLine("AB", a, b);
+            Level.MakeLine("BC", b, c);
+            wire = Wire();
+            Put<Unlocker>(b, ("lockers", new List<Locker>()), ("conectionsList", new List<LineRenderer> { wire }));
+            Put<PushButton>(c, ("lines", new[] { ab }), ("animators", new Animator[0]));
+            p = Level.MakePlayer(a, 0);
+        }, 1);
+        Assert.False(a.visuals.activeSelf);
+        Assert.False(p.gameObject.activeSelf);
+        Engine.Frame(2);
+        Assert.True(a.visuals.activeSelf);
+        Assert.True(p.gameObject.activeSelf);
+        Assert.False(b.visuals.activeSelf);
+        Assert.False(rules.isAnimDone);
+        Assert.True(ab.enabled);
+        Assert.Equal(1f, Cutoff(wire));
+        Wait(1.5f);
+        Assert.True(c.visuals.activeSelf);
+        Assert.True(rules.isAnimDone);
+        Assert.False(ab.enabled);
+        Assert.Equal(0f, Cutoff(wire));
+    }
+
+    // Job 14: NextLevel stops at the licence check: nothing loads.
+    [Fact]
+    public void NextLevelStopsAtLicenceCheck()
+    {
+        int built = 0;
+        Engine.scenes["Level2"] = () => built++;
+        Load(Level.Build);
+        NewRules.instance.NextLevel();
+        Wait(3);
+        Assert.Equal(0, built);
+        Assert.Equal(1, SceneManager.sceneCount);
+        Assert.Equal("Level1", SceneManager.GetActiveScene().name);
+        Assert.True(Camera.main);
+    }
+
+    // Job 14: LoadLevelWithAnimation loads the next level beside the old one, pans the camera into
+    // it (input paused) and unloads the old level.
+    [Fact]
+    public void LoadLevelWithAnimationPansIntoNextLevel()
+    {
+        Engine.scenes["Level2"] = () => { Board(); Level.MakePlayer(Loc("A", 0, 0), 0); };
+        Location oldA = null;
+        Load(() => { Board(); oldA = Loc("A", 0, 0); });
+        Camera old = Camera.main;
+        NewRules.LoadLevelWithAnimation("Level2", 0.1f, 1f);
+        Wait(0.2f);
+        Assert.Equal(2, SceneManager.sceneCount);
+        Assert.Equal("Level2", SceneManager.GetActiveScene().name);
+        Assert.False(old);
+        Assert.True(oldA.transform.position.magnitude > 6);
+        Camera cam = Camera.main;
+        var authored = new Vector3(1, 1, -10);
+        Assert.True(Vector3.Distance(cam.transform.position, authored) > 5);
+        Assert.True(NewRules.instance.pause);
+        Wait(1.2f);
+        Assert.Equal(1, SceneManager.sceneCount);
+        Wait(1.2f);
+        Assert.True(Vector3.Distance(cam.transform.position, authored) < 1e-3f);
+        Assert.False(NewRules.instance.pause);
+    }
+
+    // Job 15: ToggleHudOpen opens the HUD, which closes by itself after m_HudKeepOpenFor; toggling
+    // again closes it.
+    [Fact]
+    public void HudClosesByItself()
+    {
+        Load(Level.Build);
+        NewRules rules = NewRules.instance;
+        var hud = new GameObject("Hud").AddComponent<Animator>();
+        Engine.Set(rules, "m_HudAnimator", hud);
+        Engine.Set(rules, "m_HudKeepOpenFor", 1f);
+        rules.ToggleHudOpen();
+        Wait(0.9f);
+        Assert.True(hud.GetBool("Open"));
+        Wait(0.2f);
+        Assert.False(hud.GetBool("Open"));
+        rules.ToggleHudOpen();
+        Assert.True(hud.GetBool("Open"));
+        rules.ToggleHudOpen();
+        Assert.False(hud.GetBool("Open"));
+    }
+
+    // Job 15: CloseHud closes at once and stops the countdown; each reopening restarts it in full.
+    [Fact]
+    public void HudReopenRestartsCountdown()
+    {
+        Load(Level.Build);
+        NewRules rules = NewRules.instance;
+        var hud = new GameObject("Hud").AddComponent<Animator>();
+        Engine.Set(rules, "m_HudAnimator", hud);
+        Engine.Set(rules, "m_HudKeepOpenFor", 1f);
+        rules.ToggleHudOpen();
+        Wait(0.5f);
+        rules.CloseHud();
+        Assert.False(hud.GetBool("Open"));
+        rules.ToggleHudOpen();
+        Wait(0.3f);
+        rules.ToggleHudOpen();
+        rules.ToggleHudOpen();
+        Wait(0.8f);
+        Assert.True(hud.GetBool("Open"));
+        Wait(0.3f);
+        Assert.False(hud.GetBool("Open"));
+    }
+
+    // Job 16: ExitToMenus asks first; "No" resumes the level, "Yes" opens the menus.
+    [Fact]
+    public void ExitToMenusAsksFirst()
+    {
+        int menus = 0;
+        Engine.scenes["Menus_Mobile"] = () => menus++;
+        Load(Level.Build);
+        NewRules.instance.ExitToMenus();
+        var dialog = UnityEngine.Object.FindObjectOfType<Dialog>();
+        Assert.Equal("Exit level", dialog.GetComponentInChildren<Text>().text);
+        Key(KeyCode.D);
+        Player p = Player.activePlayers.Single();
+        Assert.Equal("A", p.currentLocation.name);
+        dialog.GetComponentsInChildren<Button>()[1].onClick.Invoke();
+        Engine.Frame();
+        Assert.False(dialog);
+        Key(KeyCode.D);
+        Assert.Equal("B", p.currentLocation.name);
+        NewRules.instance.ExitToMenus();
+        UnityEngine.Object.FindObjectOfType<Dialog>().GetComponentsInChildren<Button>()[0].onClick.Invoke();
+        Engine.Frame();
+        Assert.Equal(1, menus);
+        Assert.Equal("Menus_Mobile", SceneManager.GetActiveScene().name);
+    }
+
+    // Job 16: once the level is done, ExitToMenus leaves without asking.
+    [Fact]
+    public void ExitToMenusWhenDoneDoesNotAsk()
+    {
+        Engine.scenes["Menus_Mobile"] = () => { };
+        Load(Level.Build);
+        Key(KeyCode.D);
+        Key(KeyCode.W);
+        Engine.Frame(4);
+        NewRules.instance.ExitToMenus();
+        Assert.Null(UnityEngine.Object.FindObjectOfType<Dialog>());
+        Engine.Frame();
+        Assert.Equal("Menus_Mobile", SceneManager.GetActiveScene().name);
+    }
+
+    // Job 16: RestartLevel reloads the level from its start.
+    [Fact]
+    public void RestartLevelReloads()
+    {
+        Load(Level.Build);
+        Key(KeyCode.D);
+        NewRules.instance.RestartLevel();
+        Engine.Frame(3);
+        Assert.Equal("A", Player.activePlayers.Single().currentLocation.name);
+    }
+
+    // Job 16: RateUs asks the store for a rating; PreviousLevel only reports it is gone.
+    [Fact]
+    public void RateUsAndPreviousLevel()
+    {
+        Load(Level.Build);
+        NewRules.instance.RateUs();
+        Assert.Equal(new[] { "Rate" }, SocialPlugin.calls);
+        Assert.Contains("Previous level is no longer supported", Log(NewRules.instance.PreviousLevel));
+    }
+
+    // Job 17: the hidden tutorial hint comes back after 5 s without input; StopTutorial hides it
+    // and restarts the count.
+    [Fact]
+    public void TutorialHintReturnsAfterIdle()
+    {
+        Load(Level.Build);
+        var hint = new GameObject("Hint");
+        Engine.Set(NewRules.instance, "tutorialObject", hint);
+        NewRules.StopTutorial();
+        Assert.False(hint.activeSelf);
+        Wait(4.5f);
+        Assert.False(hint.activeSelf);
+        UnityEngine.Input.Press(KeyCode.Space);
+        Wait(1);
+        Assert.False(hint.activeSelf);
+        UnityEngine.Input.Release(KeyCode.Space);
+        Engine.Frame();
+        Assert.True(hint.activeSelf);
+        NewRules.StopTutorial();
+        Wait(4.5f);
+        Assert.False(hint.activeSelf);
+    }
+
+    // Job 17: losing focus stops input until focus returns.
+    [Fact]
+    public void FocusLossStopsInput()
+    {
+        Load(Level.Build);
+        Player p = Player.activePlayers.Single();
+        Engine.ApplicationFocus(false);
+        Key(KeyCode.D);
+        Assert.Equal("A", p.currentLocation.name);
+        Engine.ApplicationFocus(true);
+        Key(KeyCode.D);
+        Assert.Equal("B", p.currentLocation.name);
+    }
+
+    // Job 18: Split only warns it is obsolete; Swap only tracks cursors: players pass both.
+    [Fact]
+    public void SplitWarnsAndSwapOnlyTracks()
+    {
+        Player p = null;
+        Location c = null;
+        string log = Log(() => Load(() =>
+        {
+            Board();
+            Location a = Loc("A", 0, 0), b = Loc("B", 2, 0);
+            c = Loc("C", 4, 0);
+            Level.MakeLine("AB", a, b);
+            Level.MakeLine("BC", b, c);
+#pragma warning disable 612
+            Put<Split>(b);
+#pragma warning restore 612
+            Put<Swap>(c);
+            p = Level.MakePlayer(a, 0);
+        }));
+        Assert.Contains("Split is not longer supported", log);
+        Key(KeyCode.D);
+        Key(KeyCode.D);
+        Assert.Contains(p, c.players);
+        Key(KeyCode.A);
+        Assert.Equal("B", p.currentLocation.name);
+    }
+}
