@@ -5,8 +5,11 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Shared by the board tests: load a level as scene "Level1", press keys, let every move end.
-public abstract class BoardTest
+public abstract class BoardTest : System.IDisposable
 {
+    // A failed test still lets its moves end, so the next one starts with no player waiting.
+    public void Dispose() => Settle();
+
     protected static void Load(System.Action build)
     {
         Engine.scenes["Level1"] = build;
@@ -103,6 +106,7 @@ public class BoardMoveTests : BoardTest
         Load(Level.Build);
         Screen.dpi = dpi;
         var es = EventSystem.current;
+        es.pixelDragThreshold = 0; // the game's own distance decides
         var c = new Vector2(Screen.width / 2, Screen.height / 2);
         es.PointerDown(c);
         es.PointerDrag(c + new Vector2(under, 0));
