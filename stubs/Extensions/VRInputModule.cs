@@ -7,30 +7,23 @@ namespace UnityEngine.UI.Extensions
 	{
 		public static Vector3 cursorPosition;
 
+		// Only to enabled handlers on an active object, as Unity's ExecuteEvents.
 		public static void PointerEnter(GameObject obj)
 		{
 			var data = new PointerEventData(EventSystem.current);
-			foreach (var handler in Handlers<IPointerEnterHandler>(obj)) handler.OnPointerEnter(data);
+			ExecuteEvents.Execute<IPointerEnterHandler>(obj, h => h.OnPointerEnter(data));
 		}
 
 		public static void PointerExit(GameObject obj)
 		{
 			var data = new PointerEventData(EventSystem.current);
-			foreach (var handler in Handlers<IPointerExitHandler>(obj)) handler.OnPointerExit(data);
+			ExecuteEvents.Execute<IPointerExitHandler>(obj, h => h.OnPointerExit(data));
 		}
 
 		public static void PointerSubmit(GameObject obj)
 		{
 			var data = new BaseEventData(EventSystem.current);
-			foreach (var handler in Handlers<ISubmitHandler>(obj)) handler.OnSubmit(data);
-		}
-
-		// The object's components with the handler, as Unity's ExecuteEvents: only enabled ones on an active object.
-		static System.Collections.Generic.IEnumerable<T> Handlers<T>(GameObject obj) where T : class
-		{
-			if (!obj || !obj.activeInHierarchy) yield break;
-			foreach (var handler in obj.GetComponents<T>())
-				if (!(handler is Behaviour behaviour) || behaviour.enabled) yield return handler;
+			ExecuteEvents.Execute<ISubmitHandler>(obj, h => h.OnSubmit(data));
 		}
 	}
 }

@@ -7,15 +7,15 @@ using UnityEngine;
 public abstract class AbstractGoTween
 {
 	public GoEaseType easeType;
-	public bool isReversed { get; private set; }
 	internal float duration, delay, elapsed;
 	internal bool running, removed;
+	bool reversed;
 	Action<AbstractGoTween> onComplete;
 
 	public void setOnCompleteHandler(Action<AbstractGoTween> handler) { onComplete = handler; }
 	public void play() { running = true; }
-	public void playForward() { isReversed = false; play(); }
-	public void playBackwards() { isReversed = true; play(); }
+	public void playForward() { reversed = false; play(); }
+	public void playBackwards() { reversed = true; play(); }
 	public void pause() { running = false; }
 	public void destroy() { running = false; Go.remove(this); }
 
@@ -23,8 +23,8 @@ public abstract class AbstractGoTween
 	public void complete()
 	{
 		delay = 0;
-		elapsed = isReversed ? 0 : duration;
-		apply(isReversed ? 0 : 1);
+		elapsed = reversed ? 0 : duration;
+		apply(reversed ? 0 : 1);
 	}
 
 	internal abstract bool targetGone { get; }
@@ -39,13 +39,13 @@ public abstract class AbstractGoTween
 			deltaTime = -delay;
 			delay = 0;
 		}
-		elapsed = Mathf.Clamp(elapsed + (isReversed ? -deltaTime : deltaTime), 0, duration);
-		bool done = isReversed ? elapsed <= 0 : elapsed >= duration;
+		elapsed = Mathf.Clamp(elapsed + (reversed ? -deltaTime : deltaTime), 0, duration);
+		bool done = reversed ? elapsed <= 0 : elapsed >= duration;
 		if (!done) {
 			apply(GoTweenUtils.easeFunctionForType(easeType)(elapsed, 0, 1, duration));
 			return;
 		}
-		apply(isReversed ? 0 : 1);
+		apply(reversed ? 0 : 1);
 		running = false;
 		Go.remove(this);
 		if (onComplete != null) onComplete(this);
@@ -54,7 +54,7 @@ public abstract class AbstractGoTween
 
 public class GoTween : AbstractGoTween
 {
-	public object target { get; private set; }
+	readonly object target;
 	readonly List<GoTweenProperty> properties;
 
 	public GoTween(object target, float duration, GoTweenConfig config)
@@ -83,7 +83,6 @@ public class GoTweenConfig
 	internal readonly List<GoTweenProperty> properties = new List<GoTweenProperty>();
 	internal float delay;
 	internal GoEaseType easeType;
-	internal GoUpdateType updateType;
 	internal bool paused;
 
 	public GoTweenConfig positionPath(GoSpline path, bool orientToPath = false)
@@ -93,7 +92,8 @@ public class GoTweenConfig
 		return this;
 	}
 
-	public GoTweenConfig setUpdateType(GoUpdateType type) { updateType = type; return this; }
+	// Update is the only kind: tweens always run in the Go runner's Update.
+	public GoTweenConfig setUpdateType(GoUpdateType type) { return this; }
 	public GoTweenConfig setEaseType(GoEaseType type) { easeType = type; return this; }
 	public GoTweenConfig setDelay(float seconds) { delay = seconds; return this; }
 	public GoTweenConfig startPaused() { paused = true; return this; }

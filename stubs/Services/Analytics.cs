@@ -1,18 +1,10 @@
-// Stand-in for the analytics service (outside service): records and logs the events it is sent.
-using System.Collections.Generic;
+// Stand-in for the analytics service (outside service): logs the events it is sent.
 using UnityEngine;
 
 public static class Analytics
 {
-	/// The events sent since the last Engine.Reset, in order.
-	internal static readonly List<(string type, string value)> events = new List<(string type, string value)>();
-
-	[System.Runtime.CompilerServices.ModuleInitializer]
-	internal static void Init() { Engine.onReset += events.Clear; }
-
 	public static void Event(string type, string value = null)
 	{
-		events.Add((type, value));
 		Debug.Log(value == null ? "Analytics: " + type : "Analytics: " + type + " " + value);
 	}
 }

@@ -31,12 +31,8 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => m_Bools[id] = value;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
-        public bool GetBool(int id) => m_Bools.TryGetValue(id, out bool v) && v;
+        public bool GetBool(string name) => m_Bools.TryGetValue(StringToHash(name), out bool v) && v;
         public void SetTrigger(string name) => SetBool(name, true);
-        public void SetTrigger(int id) => SetBool(id, true);
-        public void ResetTrigger(string name) => SetBool(name, false);
-        public void ResetTrigger(int id) => SetBool(id, false);
 
         public T GetBehaviour<T>() where T : StateMachineBehaviour => (T)m_Behaviours.Find(b => b is T);
         // Host's part: stands for a behaviour placed on a state of the controller.

@@ -6,12 +6,9 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length => frequency > 0 ? (float)samples / frequency : 0f;
+        public float length { get; private set; }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            => new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
     }
 
     public class AudioSource : Behaviour
@@ -20,7 +17,6 @@ namespace UnityEngine
         [SerializeField] AudioMixerGroup OutputAudioMixerGroup;
         [SerializeField] float m_Volume = 1f;
         [SerializeField] bool m_Loop;
-        [SerializeField] float m_SpatialBlend;
         bool m_Playing;
         float m_StartTime;
 
@@ -28,7 +24,6 @@ namespace UnityEngine
         public AudioMixerGroup outputAudioMixerGroup { get => OutputAudioMixerGroup; set => OutputAudioMixerGroup = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public float spatialBlend { get => m_SpatialBlend; set => m_SpatialBlend = Mathf.Clamp01(value); }
         // Stand-in addition: every clip given to PlayOneShot, in order.
         public List<AudioClip> oneShotClips { get; } = new List<AudioClip>();
 
@@ -37,16 +32,15 @@ namespace UnityEngine
             && (m_Loop || Time.unscaledTime - m_StartTime < m_audioClip.length);
         public void Play() { m_Playing = true; m_StartTime = Time.unscaledTime; }
         public void Stop() => m_Playing = false;
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) => oneShotClips.Add(clip);
+        public void PlayOneShot(AudioClip clip) => oneShotClips.Add(clip);
 
-        // As Unity: a "One shot audio" object with a 3D source, destroyed when the clip ends.
+        // As Unity: a "One shot audio" object, destroyed when the clip ends.
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
         {
             var go = new GameObject("One shot audio");
             go.transform.position = position;
             var source = go.AddComponent<AudioSource>();
             source.clip = clip;
-            source.spatialBlend = 1f;
             source.volume = volume;
             source.Play();
             Destroy(go, clip.length * (Time.timeScale < 0.01f ? 0.01f : Time.timeScale));

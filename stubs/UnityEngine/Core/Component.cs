@@ -16,22 +16,9 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public T GetComponentInParent<T>(bool includeInactive) { return m_GameObject.GetComponentInParent<T>(includeInactive); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object value) { m_GameObject.BroadcastMessage(methodName, value); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
+        public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
         public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, value, options); }
     }
 
@@ -59,9 +46,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_Awoken, m_Started, m_Running, m_Dying;
-        internal int m_Coroutines;
-        Life m_Life;
-        internal Life life { get { return m_Life ?? (m_Life = Life.Of(GetType())); } }
+        internal Life life { get { return Life.Of(GetType()); } }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return StartRoutine(routine, null); }
 
@@ -87,16 +72,10 @@ namespace UnityEngine
             }
             var c = new Coroutine(this, routine, name);
             Engine.s_Coroutines.Add(c);
-            m_Coroutines++;
             c.Step();
             return c;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.s_Coroutines)
-                if (c.m_Owner == this && c.m_Routine == routine) c.Stop();
-        }
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null && routine.m_Owner == this) routine.Stop();
@@ -108,7 +87,6 @@ namespace UnityEngine
         }
         public void StopAllCoroutines()
         {
-            if (m_Coroutines == 0) return;
             foreach (Coroutine c in Engine.s_Coroutines)
                 if (c.m_Owner == this) c.Stop();
         }
@@ -116,12 +94,10 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-        public static ScriptableObject CreateInstance(Type type)
+        public static T CreateInstance<T>() where T : ScriptableObject
         {
-            var o = (ScriptableObject)Activator.CreateInstance(type, true);
-            Life life = Life.Of(type);
+            var o = (T)Activator.CreateInstance(typeof(T), true);
+            Life life = Life.Of(typeof(T));
             Engine.Call(o, life.Awake);
             Engine.Call(o, life.OnEnable);
             return o;

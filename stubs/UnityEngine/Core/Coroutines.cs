@@ -10,7 +10,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
         internal readonly string m_Name;
         internal bool m_Done;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
@@ -22,7 +21,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string name)
         {
             m_Owner = owner;
-            m_Routine = routine;
             m_Name = name;
             m_Stack.Push(routine);
         }
@@ -31,7 +29,6 @@ namespace UnityEngine
         {
             if (m_Done) return;
             m_Done = true;
-            m_Owner.m_Coroutines--;
             m_Stack.Clear();
         }
 
@@ -108,15 +105,15 @@ namespace UnityEngine
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
+        readonly float m_Time;
         double m_Until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public WaitForSecondsRealtime(float time) { m_Time = time; }
 
         public override bool keepWaiting
         {
             get
             {
-                if (m_Until < 0) m_Until = Time.s_Unscaled + waitTime;
+                if (m_Until < 0) m_Until = Time.s_Unscaled + m_Time;
                 if (Time.s_Unscaled + 1e-6 < m_Until) return true;
                 m_Until = -1;
                 return false;
@@ -127,9 +124,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_IsDone;
-        internal float m_Progress;
         public virtual bool isDone { get { return m_IsDone; } }
-        public virtual float progress { get { return isDone ? 1f : m_Progress; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -34,11 +34,9 @@ namespace UnityEngine
             Engine.s_Objects.Add(this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return m_Transform; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string tag) { return this.tag == tag; }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public Scene scene { get { return new Scene(m_Transform.root.m_GameObject.m_Scene); } }
 
@@ -91,8 +89,7 @@ namespace UnityEngine
                 return m_Transform;
             }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (need != null && GetComponent(need) == null) AddComponent(need);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);
@@ -108,39 +105,31 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { var r = new List<T>(); Collect(this, r); return r.ToArray(); }
-        public Component[] GetComponents(Type type)
-        {
-            return m_Components.FindAll(c => type.IsInstanceOfType(c)).ToArray();
-        }
 
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
-        public T GetComponentInParent<T>(bool includeInactive)
+        public T GetComponentInParent<T>()
         {
             for (Transform t = m_Transform; t != null; t = t.m_Parent)
             {
                 GameObject g = t.m_GameObject;
-                if (!includeInactive && !g.activeChain) continue;
-                Component c = g.GetComponent(typeof(T));
+                Component c = g.activeChain ? g.GetComponent(typeof(T)) : null;
                 if (c != null) return (T)(object)c;
             }
             return default(T);
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
-            if (!includeInactive && !activeChain) return default(T);
+            if (!activeChain) return default(T);
             Component c = GetComponent(typeof(T));
             if (c != null) return (T)(object)c;
             foreach (Transform child in m_Transform.m_Children)
             {
-                T r = child.m_GameObject.GetComponentInChildren<T>(includeInactive);
+                T r = child.m_GameObject.GetComponentInChildren<T>();
                 if (r != null) return r;
             }
             return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var r = new List<T>();
@@ -161,13 +150,7 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-        public void SendMessage(string methodName) { Send(methodName, null, SendMessageOptions.RequireReceiver, false); }
-        public void SendMessage(string methodName, object value) { Send(methodName, value, SendMessageOptions.RequireReceiver, false); }
-        public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, options, false); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, options, false); }
-        public void BroadcastMessage(string methodName) { Send(methodName, null, SendMessageOptions.RequireReceiver, true); }
-        public void BroadcastMessage(string methodName, object value) { Send(methodName, value, SendMessageOptions.RequireReceiver, true); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, null, options, true); }
         public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, options, true); }
 
         void Send(string methodName, object value, SendMessageOptions options, bool broadcast)

@@ -21,9 +21,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -31,7 +28,7 @@ namespace UnityEngine
     // released; touches given by SetTouches last one frame.
     public static class Input
     {
-        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>();
         static readonly HashSet<string> s_Buttons = new HashSet<string>();
         static readonly Touch[] s_None = new Touch[0];
         static Touch[] s_Touches = s_None;
@@ -39,15 +36,11 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static bool anyKey { get { return s_Held.Count > 0; } }
         public static bool anyKeyDown { get { return s_Down.Count > 0; } }
-        public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static bool GetButtonDown(string buttonName) { return s_Buttons.Contains(buttonName); }
         public static bool GetMouseButton(int button) { return s_Held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return s_Down.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return s_Up.Contains(KeyCode.Mouse0 + button); }
         public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 
         public static Touch GetTouch(int index)
         {
@@ -56,7 +49,7 @@ namespace UnityEngine
         }
 
         public static void Press(KeyCode key) { if (s_Held.Add(key)) s_Down.Add(key); }
-        public static void Release(KeyCode key) { if (s_Held.Remove(key)) s_Up.Add(key); }
+        public static void Release(KeyCode key) { s_Held.Remove(key); }
         public static void PressButton(string buttonName) { s_Buttons.Add(buttonName); }
         public static void SetMouseButton(int button, bool down) { if (down) Press(KeyCode.Mouse0 + button); else Release(KeyCode.Mouse0 + button); }
         public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? s_None; }
@@ -64,7 +57,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             s_Down.Clear();
-            s_Up.Clear();
             s_Buttons.Clear();
             s_Touches = s_None;
         }

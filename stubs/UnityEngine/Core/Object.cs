@@ -39,12 +39,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, false, default, default); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, false, default, default); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, true, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, true, true, position, rotation); }
-        public static Object Instantiate(Object original) { return Clone(original, null, true, false, default, default); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, false, default, default); }
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) { return Clone(original, parent, worldPositionStays, false, default, default); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, true, position, rotation); }
 
         static Object Clone(Object original, Transform parent, bool stays, bool posed, Vector3 position, Quaternion rotation)
         {
@@ -70,7 +64,7 @@ namespace UnityEngine
             Transform src = go.m_Transform, t = root.m_Transform;
             if (parent != null) t.SetParent(parent, false);
             if (posed) { t.position = position; t.rotation = rotation; }
-            else if (stays) { t.position = src.position; t.rotation = src.rotation; t.localScale = src.lossyScale; if (parent != null) t.localScale = Transform.Divide(src.lossyScale, parent.lossyScale); }
+            else if (stays) { t.position = src.position; t.rotation = src.rotation; t.localScale = parent != null ? Transform.Divide(src.lossyScale, parent.lossyScale) : src.lossyScale; }
             root.m_Scene = Engine.NewObjectScene();
             root.m_Asset = false;
             Engine.SyncTree(root);
@@ -116,7 +110,6 @@ namespace UnityEngine
             Engine.s_Destroys.Add(new KeyValuePair<Object, double>(obj, Time.s_Time + Math.Max(0f, t)));
         }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -126,28 +119,20 @@ namespace UnityEngine
         }
 
         // ---- Find ----
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            Object[] all = FindObjectsOfType(type);
+            T[] all = FindObjectsOfType<T>();
             return all.Length > 0 ? all[0] : null;
         }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            Object[] all = FindObjectsOfType(typeof(T));
-            var r = new T[all.Length];
-            Array.Copy(all, r, all.Length);
-            return r;
-        }
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            var r = new List<Object>();
+            var r = new List<T>();
             foreach (GameObject go in Engine.s_Objects)
             {
                 if (go.m_Destroyed || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) r.Add(go);
+                if (go is T g) r.Add(g);
                 foreach (Component c in go.m_Components)
-                    if (type.IsInstanceOfType(c)) r.Add(c);
+                    if (c is T t) r.Add(t);
             }
             return r.ToArray();
         }

@@ -13,7 +13,7 @@ namespace UnityEngine.SceneManagement
         internal SceneData(string name) { this.name = name; }
     }
 
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         internal readonly SceneData m_Data;
         internal Scene(SceneData data) { m_Data = data; }
@@ -29,12 +29,6 @@ namespace UnityEngine.SceneManagement
                 if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_Scene == m_Data && m_Data != null) r.Add(go);
             return r.ToArray();
         }
-
-        public bool Equals(Scene other) { return m_Data == other.m_Data; }
-        public override bool Equals(object o) { return o is Scene s && Equals(s); }
-        public override int GetHashCode() { return m_Data != null ? m_Data.GetHashCode() : 0; }
-        public static bool operator ==(Scene a, Scene b) { return a.m_Data == b.m_Data; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_Data != b.m_Data; }
     }
 
     public static class SceneManager
@@ -119,15 +113,13 @@ namespace UnityEngine.SceneManagement
             s_Processing = true;
             try
             {
-                for (int i = 0; i < s_Ops.Count; i++)
+                while (s_Ops.Count > 0)
                 {
-                    SceneOperation op = s_Ops[i];
-                    if (!op.allowSceneActivation) { op.m_Progress = 0.9f; continue; }
-                    s_Ops.RemoveAt(i--);
+                    SceneOperation op = s_Ops[0];
+                    s_Ops.RemoveAt(0);
                     if (op.m_Unload != null) Unload(op.m_Unload);
                     else Load(op);
                     op.m_IsDone = true;
-                    op.m_Progress = 1f;
                 }
             }
             finally { s_Processing = false; }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float time { get { return (float)s_Time; } }
         public static float unscaledTime { get { return (float)s_Unscaled; } }
 
         internal static void Advance(float frame)
@@ -87,8 +86,7 @@ namespace UnityEngine
         public static int antiAliasing { get; set; } = 4;
         public static int vSyncCount { get; set; } = 1;
         public static int GetQualityLevel() { return s_Level; }
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+        public static void SetQualityLevel(int index)
         {
             s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1);
             antiAliasing = s_AntiAliasing[s_Level];
@@ -116,15 +114,11 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Out.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
     }
 }

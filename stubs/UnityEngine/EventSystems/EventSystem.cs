@@ -1,20 +1,18 @@
 // Stand-in for UnityEngine.EventSystems EventSystem and Physics2DRaycaster (Unity UI): the host's pointer calls go through 2D raycasts.
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace UnityEngine.EventSystems
 {
     [RequireComponent(typeof(Camera))]
-    public class Physics2DRaycaster : UIBehaviour
+    public class Physics2DRaycaster : MonoBehaviour
     {
         [SerializeField] LayerMask m_EventMask = -1;
         public LayerMask eventMask { get => m_EventMask; set => m_EventMask = value; }
-        public Camera eventCamera => GetComponent<Camera>();
 
         // Colliders under the screen point in front of the camera, on the event mask.
         internal void Raycast(Vector2 screenPosition, List<(GameObject go, float depth, int order, float distance)> hits)
         {
-            var cam = eventCamera;
+            var cam = GetComponent<Camera>();
             if (cam == null) return;
             Vector3 p = cam.ScreenToWorldPoint(screenPosition), from = cam.transform.position;
             Vector3 forward = cam.transform.rotation * Vector3.forward;
@@ -29,7 +27,7 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class EventSystem : UIBehaviour
+    public class EventSystem : MonoBehaviour
     {
         static readonly List<EventSystem> s_Systems = new List<EventSystem>();
         public static EventSystem current => s_Systems.Count > 0 ? s_Systems[0] : null;
@@ -42,15 +40,15 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject => m_CurrentSelected;
         public void SetSelectedGameObject(GameObject selected) => m_CurrentSelected = selected;
 
-        protected override void OnEnable() { base.OnEnable(); s_Systems.Add(this); }
-        protected override void OnDisable() { s_Systems.Remove(this); base.OnDisable(); }
+        void OnEnable() => s_Systems.Add(this);
+        void OnDisable() => s_Systems.Remove(this);
 
-        protected virtual void Update()
+        void Update()
         {
             if (current != this || m_CurrentSelected == null) return;
             var data = new BaseEventData(this);
             for (var t = m_CurrentSelected.transform; t != null; t = t.parent)
-                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.updateSelectedHandler);
+                ExecuteEvents.Execute<IUpdateSelectedHandler>(t.gameObject, h => h.OnUpdateSelected(data));
         }
 
         // The nearest hit of all raycasters: higher camera depth, then higher sorting order, then distance.
@@ -70,7 +68,8 @@ namespace UnityEngine.EventSystems
             var go = RaycastFirst(screenPosition);
             var e = new PointerEventData(this) { pointerId = pointerId, position = screenPosition, pressPosition = screenPosition };
             m_Pointers[pointerId] = e;
-            e.pointerPress = ExecuteEvents.ExecuteHierarchy(go, e, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            e.pointerPress = ExecuteEvents.GetEventHandler<IPointerDownHandler>(go);
+            ExecuteEvents.Execute<IPointerDownHandler>(e.pointerPress, h => h.OnPointerDown(e));
             e.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
         }
 
@@ -78,22 +77,18 @@ namespace UnityEngine.EventSystems
         public void PointerDrag(Vector2 screenPosition, int pointerId = 0)
         {
             if (!isActiveAndEnabled || !m_Pointers.TryGetValue(pointerId, out var e)) return;
-            e.delta = screenPosition - e.position;
             e.position = screenPosition;
             if (e.pointerDrag == null) return;
             e.dragging |= (screenPosition - e.pressPosition).sqrMagnitude >= m_DragThreshold * m_DragThreshold;
-            if (e.dragging) ExecuteEvents.Execute(e.pointerDrag, e, ExecuteEvents.dragHandler);
+            if (e.dragging) ExecuteEvents.Execute<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
         }
 
-        // Up goes to the pressed object; a click too when the pointer is still over it.
+        // Up goes to the pressed object.
         public void PointerUp(Vector2 screenPosition, int pointerId = 0)
         {
             if (!isActiveAndEnabled || !m_Pointers.Remove(pointerId, out var e)) return;
-            e.delta = screenPosition - e.position;
             e.position = screenPosition;
-            ExecuteEvents.Execute(e.pointerPress, e, ExecuteEvents.pointerUpHandler);
-            if (e.pointerPress != null && ExecuteEvents.GetEventHandler<IPointerClickHandler>(RaycastFirst(screenPosition)) == e.pointerPress)
-                ExecuteEvents.Execute(e.pointerPress, e, ExecuteEvents.pointerClickHandler);
+            ExecuteEvents.Execute<IPointerUpHandler>(e.pointerPress, h => h.OnPointerUp(e));
         }
 
         [System.Runtime.CompilerServices.ModuleInitializer]

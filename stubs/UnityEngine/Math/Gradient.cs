@@ -36,28 +36,29 @@ namespace UnityEngine
         public Color Evaluate(float time)
         {
             Color c = Color.white;
-            int n = m_ColorKeys.Length;
-            if (n > 0)
+            if (m_ColorKeys.Length > 0)
             {
-                int i = 0;
-                while (i < n && m_ColorKeys[i].time < time) i++;
-                if (i == 0) c = m_ColorKeys[0].color;
-                else if (i == n) c = m_ColorKeys[n - 1].color;
-                else c = Color.LerpUnclamped(m_ColorKeys[i - 1].color, m_ColorKeys[i].color, Fraction(m_ColorKeys[i - 1].time, m_ColorKeys[i].time, time));
+                float f = Span(m_ColorKeys.Length, i => m_ColorKeys[i].time, time, out int lo, out int hi);
+                c = Color.LerpUnclamped(m_ColorKeys[lo].color, m_ColorKeys[hi].color, f);
             }
-            float a = 1f;
-            n = m_AlphaKeys.Length;
-            if (n > 0)
+            c.a = 1f;
+            if (m_AlphaKeys.Length > 0)
             {
-                int i = 0;
-                while (i < n && m_AlphaKeys[i].time < time) i++;
-                if (i == 0) a = m_AlphaKeys[0].alpha;
-                else if (i == n) a = m_AlphaKeys[n - 1].alpha;
-                else a = Mathf.LerpUnclamped(m_AlphaKeys[i - 1].alpha, m_AlphaKeys[i].alpha, Fraction(m_AlphaKeys[i - 1].time, m_AlphaKeys[i].time, time));
+                float f = Span(m_AlphaKeys.Length, i => m_AlphaKeys[i].time, time, out int lo, out int hi);
+                c.a = Mathf.LerpUnclamped(m_AlphaKeys[lo].alpha, m_AlphaKeys[hi].alpha, f);
             }
-            c.a = a;
             return c;
         }
-        static float Fraction(float t0, float t1, float t) => t1 > t0 ? Mathf.Clamp01((t - t0) / (t1 - t0)) : 1f;
+
+        // The keys around time (the same key twice outside the keyed range) and the fraction between them.
+        static float Span(int n, Func<int, float> timeOf, float time, out int lo, out int hi)
+        {
+            hi = 0;
+            while (hi < n && timeOf(hi) < time) hi++;
+            lo = Math.Max(hi - 1, 0);
+            hi = Math.Min(hi, n - 1);
+            float t0 = timeOf(lo), t1 = timeOf(hi);
+            return t1 > t0 ? Mathf.Clamp01((time - t0) / (t1 - t0)) : 1f;
+        }
     }
 }

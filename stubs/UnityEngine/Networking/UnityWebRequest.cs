@@ -18,7 +18,7 @@ namespace UnityEngine.Networking
 {
     public class DownloadHandler
     {
-        public byte[] data { get; internal set; }
+        internal byte[] data;
         public string text => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
     }
 
@@ -39,47 +39,47 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
-        public override bool isDone => webRequest.isDone;
+        readonly UnityWebRequest m_Request;
+        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { m_Request = request; }
+        public override bool isDone => m_Request.isDone;
     }
 
     public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient s_Client = new HttpClient();
         readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
-        HttpContent m_Content;
+        readonly string m_Url, m_Method;
+        readonly HttpContent m_Content;
         Task m_Task;
         volatile bool m_Done;
 
-        public string url { get; set; }
-        public string method { get; set; }
-        public DownloadHandler downloadHandler { get; set; }
+        public DownloadHandler downloadHandler { get; }
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError => responseCode >= 400;
         public bool isDone => m_Done;
 
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        internal UnityWebRequest(string url, string method, DownloadHandler handler, HttpContent content = null)
+        { m_Url = url; m_Method = method; downloadHandler = handler; m_Content = content; }
 
         public static UnityWebRequest Post(string uri, WWWForm formData)
-            => new UnityWebRequest(uri, "POST") { m_Content = new FormUrlEncodedContent(formData.fields), downloadHandler = new DownloadHandler() };
+            => new UnityWebRequest(uri, "POST", new DownloadHandler(), new FormUrlEncodedContent(formData.fields));
 
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public UnityWebRequestAsyncOperation Send()
         {
             m_Task ??= Task.Run(Run);
-            return new UnityWebRequestAsyncOperation { webRequest = this };
+            return new UnityWebRequestAsyncOperation(this);
         }
-        public UnityWebRequestAsyncOperation Send() => SendWebRequest();
 
         async Task Run()
         {
             try
             {
-                using var request = new HttpRequestMessage(new HttpMethod(method), url) { Content = m_Content };
+                using var request = new HttpRequestMessage(new HttpMethod(m_Method), m_Url) { Content = m_Content };
                 using var response = await s_Client.SendAsync(request, m_Cancel.Token);
                 byte[] body = await response.Content.ReadAsByteArrayAsync(m_Cancel.Token);
-                if (downloadHandler != null) downloadHandler.data = body;
+                downloadHandler.data = body;
                 responseCode = (long)response.StatusCode;
                 if (responseCode >= 400) error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
             }
@@ -96,6 +96,6 @@ namespace UnityEngine.Networking
 
     public static class UnityWebRequestTexture
     {
-        public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerTexture() };
+        public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerTexture());
     }
 }

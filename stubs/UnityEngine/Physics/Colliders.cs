@@ -11,42 +11,35 @@ namespace UnityEngine
             Bounds b = bounds;
             return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
         }
-        // World box around the local box's corners (axis-aligned).
-        internal static Bounds Box(Transform t, Vector3 center, Vector3 size)
+        // World box around the local box's corners (axis-aligned); sprite bounds use it too.
+        internal static Bounds Box(Transform t, Vector3 min, Vector3 max)
         {
-            Vector3 e = size * 0.5f;
-            var b = new Bounds(t.TransformPoint(center - e), Vector3.zero);
+            var b = new Bounds(t.TransformPoint(min), Vector3.zero);
             for (int i = 1; i < 8; i++)
-                b.Encapsulate(t.TransformPoint(center + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z)));
+                b.Encapsulate(t.TransformPoint(new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z)));
             return b;
         }
     }
 
     public class BoxCollider2D : Collider2D
     {
-        [SerializeField] Vector2 m_Offset;
         [SerializeField] Vector2 m_Size = Vector2.one;
-        public Vector2 offset { get => m_Offset; set => m_Offset = value; }
         public Vector2 size { get => m_Size; set => m_Size = value; }
-        public override Bounds bounds => Box(transform, m_Offset, m_Size);
+        public override Bounds bounds => Box(transform, m_Size * -0.5f, m_Size * 0.5f);
     }
 
     public abstract class Collider : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] bool m_IsTrigger;
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public abstract Bounds bounds { get; }
     }
 
     public class BoxCollider : Collider
     {
-        [SerializeField] Vector3 m_Center;
         [SerializeField] Vector3 m_Size = Vector3.one;
-        public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 size { get => m_Size; set => m_Size = value; }
-        public override Bounds bounds => Collider2D.Box(transform, m_Center, m_Size);
+        public override Bounds bounds => Collider2D.Box(transform, m_Size * -0.5f, m_Size * 0.5f);
     }
 
     // Stiff: each physics step puts its object's transform on the target.

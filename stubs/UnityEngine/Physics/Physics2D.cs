@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public static class Physics2D
     {
-        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = -5)
+        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask)
         {
             int count = 0;
             foreach (var c in Object.FindObjectsOfType<Collider2D>())
@@ -34,27 +34,25 @@ namespace UnityEngine
         {
             foreach (var j in Object.FindObjectsOfType<TargetJoint2D>())
                 if (j.isActiveAndEnabled) j.transform.position = new Vector3(j.target.x, j.target.y, j.transform.position.z);
-            Triggers(s_Pairs2D, c => c.enabled, c => c.isTrigger, c => c.bounds, 2, "OnTriggerEnter2D", "OnTriggerExit2D");
-            Triggers(s_Pairs3D, c => c.enabled, c => c.isTrigger, c => c.bounds, 3, "OnTriggerEnter", "OnTriggerExit");
+            Triggers(s_Pairs2D, Array.FindAll(Object.FindObjectsOfType<Collider2D>(), c => c.enabled), c => c.isTrigger, c => c.bounds, 2, "OnTriggerEnter2D", "OnTriggerExit2D");
+            Triggers(s_Pairs3D, Object.FindObjectsOfType<Collider>(), c => c.isTrigger, c => c.bounds, 3, "OnTriggerEnter", "OnTriggerExit");
         }
 
-        // Enter to both objects when two enabled colliders, one a trigger, start to overlap; exit when they stop.
-        static void Triggers<T>(HashSet<(T, T)> pairs, Func<T, bool> on, Func<T, bool> trigger, Func<T, Bounds> box, int axes, string enter, string exit) where T : Component
+        // Enter to both objects when two colliders, one a trigger, start to overlap; exit when they stop.
+        static void Triggers<T>(HashSet<(T, T)> pairs, T[] cs, Func<T, bool> trigger, Func<T, Bounds> box, int axes, string enter, string exit) where T : Component
         {
-            var cs = Array.FindAll(Object.FindObjectsOfType<T>(), c => on(c));
             var boxes = Array.ConvertAll(cs, c => box(c));
             var now = new HashSet<(T, T)>();
             for (int i = 0; i < cs.Length; i++)
                 for (int k = i + 1; k < cs.Length; k++)
                     if ((trigger(cs[i]) || trigger(cs[k])) && Overlap(boxes[i], boxes[k], axes))
                         now.Add(pairs.Contains((cs[k], cs[i])) ? (cs[k], cs[i]) : (cs[i], cs[k]));
-            var old = new List<(T, T)>(pairs);
+            foreach (var (a, b) in now)
+                if (!pairs.Contains((a, b))) Send(a, b, enter);
+            foreach (var (a, b) in pairs)
+                if (!now.Contains((a, b))) Send(a, b, exit);
             pairs.Clear();
             pairs.UnionWith(now);
-            foreach (var (a, b) in now)
-                if (!old.Contains((a, b))) Send(a, b, enter);
-            foreach (var (a, b) in old)
-                if (!now.Contains((a, b))) Send(a, b, exit);
         }
         static void Send<T>(T a, T b, string message) where T : Component
         {

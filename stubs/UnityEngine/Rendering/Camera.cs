@@ -16,8 +16,8 @@ namespace UnityEngine
         public float depth { get => m_Depth; set => m_Depth = value; }
         public Color backgroundColor { get => m_BackGroundColor; set => m_BackGroundColor = value; }
         public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
-        public int pixelWidth => m_TargetTexture != null ? m_TargetTexture.width : Screen.width;
-        public int pixelHeight => m_TargetTexture != null ? m_TargetTexture.height : Screen.height;
+        int pixelWidth => m_TargetTexture != null ? m_TargetTexture.width : Screen.width;
+        int pixelHeight => m_TargetTexture != null ? m_TargetTexture.height : Screen.height;
         public float aspect => (float)pixelWidth / pixelHeight;
 
         // The first enabled camera tagged MainCamera.

@@ -10,7 +10,7 @@ namespace UnityEngine
         {
             readonly ParticleSystem m_System;
             internal MainModule(ParticleSystem system) { m_System = system; }
-            public float duration { get => m_System.m_Duration; set => m_System.m_Duration = value; }
+            public float duration => m_System.m_Duration;
         }
 
         public MainModule main => new MainModule(this);

@@ -9,7 +9,7 @@ namespace UnityEngine
         [SerializeField] Material m_Material;
         [SerializeField] int m_SortingOrder;
         [SerializeField] string m_SortingLayerName = "Default";
-        Material m_Instance;
+        [NonSerialized] Material m_Instance; // the copy this renderer made (a clone makes its own)
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
@@ -24,9 +24,7 @@ namespace UnityEngine
                     m_Material = m_Instance = new Material(m_Material) { name = m_Material.name + " (Instance)" };
                 return m_Material;
             }
-            set => m_Material = m_Instance = value;
         }
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class SpriteRenderer : Renderer
@@ -37,20 +35,8 @@ namespace UnityEngine
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
         // World-space box around the sprite's local bounds carried through the transform.
-        public override Bounds bounds
-        {
-            get
-            {
-                if (m_Sprite == null) return base.bounds;
-                Bounds local = m_Sprite.bounds;
-                Vector3 min = local.min, max = local.max;
-                var b = new Bounds(transform.TransformPoint(min), Vector3.zero);
-                b.Encapsulate(transform.TransformPoint(new Vector3(max.x, min.y, min.z)));
-                b.Encapsulate(transform.TransformPoint(new Vector3(min.x, max.y, min.z)));
-                b.Encapsulate(transform.TransformPoint(max));
-                return b;
-            }
-        }
+        public Bounds bounds => m_Sprite == null ? new Bounds(transform.position, Vector3.zero)
+            : Collider2D.Box(transform, m_Sprite.bounds.min, m_Sprite.bounds.max);
     }
 
     public class LineRenderer : Renderer

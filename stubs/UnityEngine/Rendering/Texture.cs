@@ -5,7 +5,7 @@ using SkiaSharp;
 namespace UnityEngine
 {
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
@@ -19,25 +19,25 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public TextureFormat format { get; private set; }
+        TextureFormat m_Format;
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            format = textureFormat;
+            m_Format = textureFormat;
             Allocate(width, height);
-            if (format == TextureFormat.RGB24) Array.Fill(m_Pixels, new Color32(0, 0, 0, 255));
+            if (m_Format == TextureFormat.RGB24) Array.Fill(m_Pixels, new Color32(0, 0, 0, 255));
         }
 
-        Color32 Store(Color32 c) { if (format == TextureFormat.RGB24) c.a = 255; return c; }
+        Color32 Store(Color32 c) { if (m_Format == TextureFormat.RGB24) c.a = 255; return c; }
         int Wrap(int v, int n) => wrapMode == TextureWrapMode.Repeat ? (v % n + n) % n : Mathf.Clamp(v, 0, n - 1);
         public Color GetPixel(int x, int y) => m_Pixels[Wrap(y, height) * width + Wrap(x, width)];
         public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
         public void SetPixels32(Color32[] colors) { for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = Store(colors[i]); }
         // Nothing to upload: the pixel array is the texture.
-        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
+        public void Apply() { }
 
         // Copies the source rectangle of RenderTexture.active (bottom-left origin) to (destX, destY).
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
+        public void ReadPixels(Rect source, int destX, int destY)
         {
             var rt = RenderTexture.active;
             if (rt == null) return;
@@ -50,12 +50,12 @@ namespace UnityEngine
         }
 
         // Decodes PNG or JPEG data; the texture takes the image's size. False when it is no image.
-        public bool LoadImage(byte[] data, bool markNonReadable = false)
+        public bool LoadImage(byte[] data)
         {
             using var bmp = data == null ? null : SKBitmap.Decode(data);
             if (bmp == null) return false;
             Allocate(bmp.Width, bmp.Height);
-            format = TextureFormat.RGBA32;
+            m_Format = TextureFormat.RGBA32;
             for (int y = 0; y < height; y++)
                 for (int x = 0; x < width; x++)
                 {
@@ -69,8 +69,7 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-        public int depth { get; set; }
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         // Pixels are made on first use: a camera's Render or a read.
         internal void Fill() => m_Pixels ??= new Color32[width * height];
 
@@ -80,15 +79,15 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
+        Vector2 m_Pivot;
+        float m_PixelsPerUnit;
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
         // Local bounds in world units around the pivot.
-        public Bounds bounds => new Bounds((rect.size * 0.5f - pivot) / pixelsPerUnit, rect.size / pixelsPerUnit);
+        public Bounds bounds => new Bounds((rect.size * 0.5f - m_Pivot) / m_PixelsPerUnit, rect.size / m_PixelsPerUnit);
 
         // pivot is given relative to the rect (0..1) and kept in pixels, as Unity does.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-            => new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit };
+            => new Sprite { texture = texture, rect = rect, m_Pivot = Vector2.Scale(pivot, rect.size), m_PixelsPerUnit = pixelsPerUnit };
     }
 }

@@ -1,14 +1,12 @@
 // Stand-in for UnityEngine.UI Graphic, Image, RawImage, Text (Unity UI): keep what they show, draw nothing.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
-        public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual Material material { get => m_Material; set => m_Material = value; }
+        public Color color { get => m_Color; set => m_Color = value; }
+        public Material material { get => m_Material; set => m_Material = value; }
     }
 
     public class Image : Graphic
@@ -26,6 +24,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
-        public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
+        public string text { get => m_Text; set => m_Text = value ?? ""; }
     }
 }

@@ -1,15 +1,13 @@
 // Stand-in for UnityEngine.UI ScrollRect and LayoutRebuilder (Unity UI): scroll position from content and viewport rects; rebuild requests recorded.
 using System.Collections.Generic;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : MonoBehaviour
     {
         [SerializeField] RectTransform m_Content, m_Viewport;
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-        RectTransform view => m_Viewport != null ? m_Viewport : (RectTransform)transform;
 
         // Per axis: how far the view's low edge sits above the content's, over the scrollable span.
         public Vector2 normalizedPosition
@@ -20,14 +18,14 @@ namespace UnityEngine.UI
         void ContentBounds(out Vector3 min, out Vector3 max)
         {
             Rect r = m_Content.rect;
-            Vector3 a = view.InverseTransformPoint(m_Content.TransformPoint(r.min)), b = view.InverseTransformPoint(m_Content.TransformPoint(r.max));
+            Vector3 a = m_Viewport.InverseTransformPoint(m_Content.TransformPoint(r.min)), b = m_Viewport.InverseTransformPoint(m_Content.TransformPoint(r.max));
             min = Vector3.Min(a, b);
             max = Vector3.Max(a, b);
         }
         float Get(int axis)
         {
             ContentBounds(out var min, out var max);
-            Rect v = view.rect;
+            Rect v = m_Viewport.rect;
             float contentSize = max[axis] - min[axis], viewSize = v.size[axis], viewMin = v.min[axis];
             if (contentSize <= viewSize) return viewMin > min[axis] ? 1f : 0f;
             return (viewMin - min[axis]) / (contentSize - viewSize);
@@ -35,12 +33,12 @@ namespace UnityEngine.UI
         void Set(float value, int axis)
         {
             ContentBounds(out var min, out var max);
-            Rect v = view.rect;
+            Rect v = m_Viewport.rect;
             float offset = v.min[axis] - value * (max[axis] - min[axis] - v.size[axis]) - min[axis];
             if (Mathf.Abs(offset) < 0.01f) return;
-            Vector3 local = view.InverseTransformPoint(m_Content.position);
+            Vector3 local = m_Viewport.InverseTransformPoint(m_Content.position);
             local[axis] += offset;
-            m_Content.position = view.TransformPoint(local);
+            m_Content.position = m_Viewport.TransformPoint(local);
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI Selectable, Button, Toggle, Dropdown, Slider (Unity UI): Unity's value rules, no visuals.
+// Stand-in for UnityEngine.UI Button, Toggle, Dropdown, Slider (Unity UI): Unity's value rules, no visuals.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -6,25 +6,14 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    public class Button : MonoBehaviour, ISubmitHandler
     {
-        [SerializeField] bool m_Interactable = true;
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public virtual bool IsInteractable() => m_Interactable;
+        [SerializeField] UnityEvent m_OnClick = new UnityEvent();
+        public UnityEvent onClick => m_OnClick;
+        public void OnSubmit(BaseEventData eventData) { if (isActiveAndEnabled) m_OnClick.Invoke(); }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
-    {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-
-        void Press() { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
-        public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Press(); }
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
-    }
-
-    public class Toggle : Selectable
+    public class Toggle : MonoBehaviour
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
@@ -37,27 +26,24 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable
+    public class Dropdown : MonoBehaviour
     {
         [Serializable]
         public class OptionData
         {
             [SerializeField] string m_Text;
             [SerializeField] Sprite m_Image;
-            public OptionData() { }
-            public OptionData(string text) { m_Text = text; }
-            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
-            public string text { get => m_Text; set => m_Text = value; }
-            public Sprite image { get => m_Image; set => m_Image = value; }
+            public OptionData(string text, Sprite image = null) { m_Text = text; m_Image = image; }
+            public string text => m_Text;
+            public Sprite image => m_Image;
         }
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
         [SerializeField] List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] int m_Value;
-        [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
+        [SerializeField] UnityEvent<int> m_OnValueChanged = new UnityEvent<int>();
 
         public List<OptionData> options { get => m_Options; set => m_Options = value; }
-        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public UnityEvent<int> onValueChanged => m_OnValueChanged;
         // Clamped to the options; invokes onValueChanged only on a change, and never with no options.
         public int value
         {
@@ -71,13 +57,12 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : MonoBehaviour
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
-        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
+        [SerializeField] UnityEvent<float> m_OnValueChanged = new UnityEvent<float>();
 
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public UnityEvent<float> onValueChanged => m_OnValueChanged;
         // Changing a limit re-clamps the value, as Unity does.
         public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
