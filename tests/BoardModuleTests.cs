@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class BoardModuleTests : IDisposable
+public class BoardModuleTests : BoardTest
 {
     public BoardModuleTests()
     {
@@ -17,48 +17,14 @@ public class BoardModuleTests : IDisposable
     }
 
     // A camera pan leaves NewRules' static last camera pose set: the next level loaded would pan.
-    public void Dispose()
+    public override void Dispose()
     {
+        base.Dispose();
         typeof(NewRules).GetField("lastCameraParams", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Input.enableInput = true;
     }
 
-    static void Load(Action build, int frames = 2)
-    {
-        Engine.scenes["Level1"] = build;
-        SceneManager.LoadScene("Level1");
-        Engine.Frame(frames);
-    }
-
-    static void Board()
-    {
-        Level.MakeCamera();
-        Level.MakeRules();
-    }
-
-    static Location Loc(string name, float x, float y) => Level.MakeLocation(name, new Vector3(x, y, 0));
-
     static void Wait(float seconds) => Engine.Frame(Mathf.CeilToInt(seconds * 60));
-
-    static void Key(KeyCode key)
-    {
-        UnityEngine.Input.Press(key);
-        Engine.Frame();
-        UnityEngine.Input.Release(key);
-        for (int i = 0; i < 600 && Player.waitCounter > 0; i++) Engine.Frame();
-        Engine.Frame(2);
-    }
-
-    static T Put<T>(Location at, params (string field, object value)[] fields) where T : Component
-    {
-        var o = new GameObject(typeof(T).Name);
-        o.SetActive(false);
-        o.transform.SetParent(at.transform, false);
-        var c = o.AddComponent<T>();
-        foreach (var f in fields) Engine.Set(c, f.field, f.value);
-        o.SetActive(true);
-        return c;
-    }
 
     static LineRenderer Wire()
     {
@@ -87,8 +53,8 @@ public class BoardModuleTests : IDisposable
         SpriteRenderer tint = null;
         Load(() =>
         {
-            Board();
-            Location a = Loc("A", 0, 0), b = Loc("B", 2, 0), v = Loc("V", 0, -3), u = Loc("U", 0, -5);
+            Base();
+            Location a = At("A", 0, 0), b = At("B", 2, 0), v = At("V", 0, -3), u = At("U", 0, -5);
             Level.MakeLine("AB", a, b);
             Level.MakeLine("VU", v, u);
             tint = new GameObject("Tint").AddComponent<SpriteRenderer>();
@@ -97,17 +63,17 @@ public class BoardModuleTests : IDisposable
             p0 = Level.MakePlayer(a, 0);
             Level.MakePlayer(v, 1);
         });
-        Key(KeyCode.D);
+        Keys(KeyCode.D);
         Wait(0.2f);
         Assert.True(p0.ignoreInput);
         Assert.Equal(p0.spriteRenderer.color, tint.color);
-        Key(KeyCode.A);
+        Keys(KeyCode.A);
         Assert.Equal("B", p0.currentLocation.name);
-        Key(KeyCode.X); // the other player steps on the unlocker
+        Keys(KeyCode.X); // the other player steps on the unlocker
         Wait(0.2f);
         Assert.False(p0.ignoreInput);
         Assert.Equal(Color.white, tint.color);
-        Key(KeyCode.W); // and leaves it
+        Keys(KeyCode.W); // and leaves it
         Assert.True(p0.ignoreInput);
     }
 
@@ -124,11 +90,11 @@ public class BoardModuleTests : IDisposable
         Animator door = null;
         Load(() =>
         {
-            Board();
-            Location a = Loc("A", 0, 0), b = Loc("B", 2, 0), c = Loc("C", 2, 2);
+            Base();
+            Location a = At("A", 0, 0), b = At("B", 2, 0), c = At("C", 2, 2);
             Level.MakeLine("AB", a, b);
             gate = Level.MakeLine("BC", b, c);
-            Level.MakeLine("CD", c, Loc("D", 4, 2)); // C keeps a way out: a location with none throws on input
+            Level.MakeLine("CD", c, At("D", 4, 2)); // C keeps a way out: a location with none throws on input
             wire = Wire();
             door = new GameObject("Door").AddComponent<Animator>();
             door.AddBehaviour<AnimatorStateDisableOnExit>();
@@ -139,14 +105,14 @@ public class BoardModuleTests : IDisposable
         Wait(0.3f);
         Assert.False(gate.enabled);
         Assert.Equal(0f, Cutoff(wire));
-        Key(KeyCode.D);
+        Keys(KeyCode.D);
         Wait(0.3f);
         Assert.True(gate.enabled);
         Assert.Equal(1f, Cutoff(wire));
         Assert.True(door.GetBool("State"));
         Assert.Equal(!keepState, door.GetBehaviour<AnimatorStateDisableOnExit>().ignore);
-        Key(KeyCode.W);
-        Key(KeyCode.X);
+        Keys(KeyCode.W);
+        Keys(KeyCode.X);
         Wait(0.3f);
         Assert.Equal(keepState ? "B" : "C", p.currentLocation.name);
         Assert.Equal(keepState, gate.enabled);
@@ -170,19 +136,19 @@ public class BoardModuleTests : IDisposable
         Trap trap = null;
         Load(() =>
         {
-            Board();
-            Location a = Loc("A", 0, 0), b = Loc("B", 2, 0);
+            Base();
+            Location a = At("A", 0, 0), b = At("B", 2, 0);
             Level.MakeLine("AB", a, b);
             var blast = Engine.Prefab("Blast");
             trap = Put<Trap>(b, ("m_BlastPrefab", blast.AddComponent<ParticleSystem>()));
-            near = LitGoal(Loc("N", 3, 1), 0, 0);
-            otherLayer = LitGoal(Loc("M", 2, 1), 0, 9);
-            far = LitGoal(Loc("F", 6, 0), 0, 0);
-            LitGoal(Loc("U", -6, 0), 1, 0); // never lit: the puzzle stays open
+            near = LitGoal(At("N", 3, 1), 0, 0);
+            otherLayer = LitGoal(At("M", 2, 1), 0, 9);
+            far = LitGoal(At("F", 6, 0), 0, 0);
+            LitGoal(At("U", -6, 0), 1, 0); // never lit: the puzzle stays open
             Level.MakePlayer(a, 0);
         });
         foreach (Goal g in new[] { near, otherLayer, far }) g.SetState(true);
-        Key(KeyCode.D);
+        Keys(KeyCode.D);
         Assert.False(near.state);
         Assert.True(otherLayer.state);
         Assert.True(far.state);
@@ -191,7 +157,7 @@ public class BoardModuleTests : IDisposable
 
     static Location Shown(string name, float x, bool seed)
     {
-        Location l = Loc(name, x, 0);
+        Location l = At(name, x, 0);
         var visuals = new GameObject(name + " visuals");
         visuals.transform.SetParent(l.transform, false);
         Engine.Set(l, "m_Visuals", visuals);
@@ -260,9 +226,9 @@ public class BoardModuleTests : IDisposable
     [Fact]
     public void LoadLevelWithAnimationPansIntoNextLevel()
     {
-        Engine.scenes["Level2"] = () => { Board(); Level.MakePlayer(Loc("A", 0, 0), 0); };
+        Engine.scenes["Level2"] = () => { Base(); Level.MakePlayer(At("A", 0, 0), 0); };
         Location oldA = null;
-        Load(() => { Board(); oldA = Loc("A", 0, 0); });
+        Load(() => { Base(); oldA = At("A", 0, 0); });
         Camera old = Camera.main;
         NewRules.LoadLevelWithAnimation("Level2", 0.1f, 1f);
         Wait(0.2f);
@@ -281,16 +247,22 @@ public class BoardModuleTests : IDisposable
         Assert.False(NewRules.instance.pause);
     }
 
+    // The example level with a HUD animator that stays open for 1 s.
+    static NewRules HudLevel(out Animator hud)
+    {
+        Load(Level.Build);
+        hud = new GameObject("Hud").AddComponent<Animator>();
+        Engine.Set(NewRules.instance, "m_HudAnimator", hud);
+        Engine.Set(NewRules.instance, "m_HudKeepOpenFor", 1f);
+        return NewRules.instance;
+    }
+
     // Job 15: ToggleHudOpen opens the HUD, which closes by itself after m_HudKeepOpenFor; toggling
     // again closes it.
     [Fact]
     public void HudClosesByItself()
     {
-        Load(Level.Build);
-        NewRules rules = NewRules.instance;
-        var hud = new GameObject("Hud").AddComponent<Animator>();
-        Engine.Set(rules, "m_HudAnimator", hud);
-        Engine.Set(rules, "m_HudKeepOpenFor", 1f);
+        NewRules rules = HudLevel(out Animator hud);
         rules.ToggleHudOpen();
         Wait(0.9f);
         Assert.True(hud.GetBool("Open"));
@@ -306,11 +278,7 @@ public class BoardModuleTests : IDisposable
     [Fact]
     public void HudReopenRestartsCountdown()
     {
-        Load(Level.Build);
-        NewRules rules = NewRules.instance;
-        var hud = new GameObject("Hud").AddComponent<Animator>();
-        Engine.Set(rules, "m_HudAnimator", hud);
-        Engine.Set(rules, "m_HudKeepOpenFor", 1f);
+        NewRules rules = HudLevel(out Animator hud);
         rules.ToggleHudOpen();
         Wait(0.5f);
         rules.CloseHud();
@@ -335,13 +303,13 @@ public class BoardModuleTests : IDisposable
         NewRules.instance.ExitToMenus();
         var dialog = UnityEngine.Object.FindObjectOfType<Dialog>();
         Assert.Equal("Exit level", dialog.GetComponentInChildren<Text>().text);
-        Key(KeyCode.D);
+        Keys(KeyCode.D);
         Player p = Player.activePlayers.Single();
         Assert.Equal("A", p.currentLocation.name);
         dialog.GetComponentsInChildren<Button>()[1].onClick.Invoke();
         Engine.Frame();
         Assert.False(dialog);
-        Key(KeyCode.D);
+        Keys(KeyCode.D);
         Assert.Equal("B", p.currentLocation.name);
         NewRules.instance.ExitToMenus();
         UnityEngine.Object.FindObjectOfType<Dialog>().GetComponentsInChildren<Button>()[0].onClick.Invoke();
@@ -356,8 +324,8 @@ public class BoardModuleTests : IDisposable
     {
         Engine.scenes["Menus_Mobile"] = () => { };
         Load(Level.Build);
-        Key(KeyCode.D);
-        Key(KeyCode.W);
+        Keys(KeyCode.D);
+        Keys(KeyCode.W);
         Engine.Frame(4);
         NewRules.instance.ExitToMenus();
         Assert.Null(UnityEngine.Object.FindObjectOfType<Dialog>());
@@ -370,7 +338,7 @@ public class BoardModuleTests : IDisposable
     public void RestartLevelReloads()
     {
         Load(Level.Build);
-        Key(KeyCode.D);
+        Keys(KeyCode.D);
         NewRules.instance.RestartLevel();
         Engine.Frame(3);
         Assert.Equal("A", Player.activePlayers.Single().currentLocation.name);
@@ -416,10 +384,10 @@ public class BoardModuleTests : IDisposable
         Load(Level.Build);
         Player p = Player.activePlayers.Single();
         Engine.ApplicationFocus(false);
-        Key(KeyCode.D);
+        Keys(KeyCode.D);
         Assert.Equal("A", p.currentLocation.name);
         Engine.ApplicationFocus(true);
-        Key(KeyCode.D);
+        Keys(KeyCode.D);
         Assert.Equal("B", p.currentLocation.name);
     }
 
@@ -431,9 +399,9 @@ public class BoardModuleTests : IDisposable
         Location c = null;
         string log = Log(() => Load(() =>
         {
-            Board();
-            Location a = Loc("A", 0, 0), b = Loc("B", 2, 0);
-            c = Loc("C", 4, 0);
+            Base();
+            Location a = At("A", 0, 0), b = At("B", 2, 0);
+            c = At("C", 4, 0);
             Level.MakeLine("AB", a, b);
             Level.MakeLine("BC", b, c);
 #pragma warning disable 612
@@ -443,10 +411,10 @@ public class BoardModuleTests : IDisposable
             p = Level.MakePlayer(a, 0);
         }));
         Assert.Contains("Split is not longer supported", log);
-        Key(KeyCode.D);
-        Key(KeyCode.D);
+        Keys(KeyCode.D);
+        Keys(KeyCode.D);
         Assert.Contains(p, c.players);
-        Key(KeyCode.A);
+        Keys(KeyCode.A);
         Assert.Equal("B", p.currentLocation.name);
     }
 }

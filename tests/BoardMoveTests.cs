@@ -8,13 +8,13 @@ using Xunit;
 public abstract class BoardTest : System.IDisposable
 {
     // A failed test still lets its moves end, so the next one starts with no player waiting.
-    public void Dispose() => Settle();
+    public virtual void Dispose() => Settle();
 
-    protected static void Load(System.Action build)
+    protected static void Load(System.Action build, int frames = 2)
     {
         Engine.scenes["Level1"] = build;
         SceneManager.LoadScene("Level1");
-        Engine.Frame(2);
+        Engine.Frame(frames);
     }
 
     protected static void Base()
@@ -51,11 +51,16 @@ public abstract class BoardTest : System.IDisposable
 
     protected static Location At(string name, float x, float y) => Level.MakeLocation(name, new Vector3(x, y, 0));
 
-    protected static T Put<T>(Location at) where T : Module
+    // A component on a new child of at, its fields set as a scene would before it wakes.
+    protected static T Put<T>(Location at, params (string field, object value)[] fields) where T : Component
     {
         var o = new GameObject(typeof(T).Name);
+        o.SetActive(false);
         o.transform.SetParent(at.transform, false);
-        return o.AddComponent<T>();
+        var c = o.AddComponent<T>();
+        foreach (var f in fields) Engine.Set(c, f.field, f.value);
+        o.SetActive(true);
+        return c;
     }
 
     protected static GameObject Root(string name) => SceneManager.GetActiveScene().GetRootGameObjects().First(o => o.name == name);
