@@ -513,6 +513,8 @@ public class Player : MonoBehaviour {
 	/// feedback instead of waiting again.
 	/// </summary>
 	public IEnumerator MoveLate(int index, float angle) {
+		// Players served later in the same frame start their moves first.
+		yield return null;
 		yield return new WaitUntil(() => waitCounter <= 0);
 		Move(index, angle, false);
 	}

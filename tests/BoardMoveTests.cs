@@ -122,24 +122,25 @@ public class BoardMoveTests : BoardTest
         Assert.Equal("B", Only.currentLocation.name);
     }
 
-    [Fact] // Job 4: a move into an occupied location, made while another player moves, waits for it to leave
+    [Fact] // Job 4: in a row of two, the rear player waits for the front one to leave and follows,
+            // whichever of them is served first (D then A swaps front and rear)
     public void OccupiedTargetWaits()
     {
         Engine.Reset();
-        Load(() => { Base(); for (int i = 0; i < 3; i++) Level.MakePlayer(At("P" + i, 0, 2 * i), i); });
-        // Roles follow the order players are served in: m moves, x is blocked by y, then y leaves.
-        var p = Player.activePlayers.ToArray();
-        Player m = p[0], x = p[1], y = p[2];
-        Location from = x.currentLocation, to = y.currentLocation;
-        Right(m.currentLocation, At("M", 4, 0));
-        Right(from, to);
-        Right(to, At("Y", 4, 4));
-        Key(KeyCode.D);
-        Assert.Same(from, x.currentLocation);
-        Assert.True(m.wait && y.wait && !x.wait);
-        Settle();
-        Assert.Same(to, x.currentLocation);
-        Near(to.transform.position, x.transform.position);
+        Location w = null, x = null, y = null, yr = null;
+        Load(() =>
+        {
+            Base();
+            w = At("W", -2, 0); x = At("X", 0, 0); y = At("Y", 2, 0); yr = At("YR", 4, 0);
+            Level.MakeLine("WX", w, x); Level.MakeLine("XY", x, y); Level.MakeLine("YYR", y, yr);
+            Level.MakePlayer(x, 0); Level.MakePlayer(y, 1);
+        });
+        Player rear = Player.activePlayers.First(p => p.currentLocation == x), front = Player.activePlayers.First(p => p != rear);
+        Keys(KeyCode.D);
+        Assert.Equal("Y,YR", rear.currentLocation.name + "," + front.currentLocation.name);
+        Keys(KeyCode.A);
+        Assert.Equal("X,Y", rear.currentLocation.name + "," + front.currentLocation.name);
+        Near(x.transform.position, rear.transform.position);
     }
 
     // A line from a to b that leaves a rightwards, whatever its path (as a curved line would).
