@@ -222,11 +222,11 @@ public class BoardModuleTests : BoardTest
     }
 
     // Job 14: LoadLevelWithAnimation loads the next level beside the old one, pans the camera into
-    // it (input paused) and unloads the old level.
+    // it (input paused) and unloads the old level, which takes no part of the new one with it.
     [Fact]
     public void LoadLevelWithAnimationPansIntoNextLevel()
     {
-        Engine.scenes["Level2"] = () => { Base(); Level.MakePlayer(At("A", 0, 0), 0); };
+        Engine.scenes["Level2"] = () => { Base(); var a = At("A", 0, 0); Level.MakeLine("AB", a, At("B", 2, 0)); Level.MakePlayer(a, 0); };
         Location oldA = null;
         Load(() => { Base(); oldA = At("A", 0, 0); });
         Camera old = Camera.main;
@@ -245,6 +245,14 @@ public class BoardModuleTests : BoardTest
         Wait(1.2f);
         Assert.True(Vector3.Distance(cam.transform.position, authored) < 1e-3f);
         Assert.False(NewRules.instance.pause);
+        var es = UnityEngine.EventSystems.EventSystem.current;
+        Assert.Equal("Level2", es.gameObject.scene.name);
+        var c = new Vector2(Screen.width / 2, Screen.height / 2);
+        es.PointerDown(c);
+        es.PointerDrag(c + new Vector2(30, 0));
+        es.PointerUp(c + new Vector2(30, 0));
+        Settle();
+        Assert.Equal("B", Only.currentLocation.name);
     }
 
     // The example level with a HUD animator that stays open for 1 s.

@@ -67,12 +67,17 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void RunAll(bool endOfFrame)
+        internal static void RunAll(bool endOfFrame) { Run(c => c.Ready(endOfFrame)); }
+
+        // Steps at once the coroutines waiting on one of these finished operations.
+        internal static void Resume(List<AsyncOperation> done) { Run(c => c.m_Wait is AsyncOperation op && done.Contains(op)); }
+
+        static void Run(Predicate<Coroutine> ready)
         {
             List<Coroutine> list = Engine.s_Coroutines;
             foreach (Coroutine c in list.ToArray())
             {
-                if (c.m_Done || !c.Ready(endOfFrame)) continue;
+                if (c.m_Done || !ready(c)) continue;
                 c.m_Wait = null;
                 c.Step();
             }

@@ -127,7 +127,10 @@ namespace UnityEngine
                     s_Destroys.RemoveAt(i--);
                     DestroyNow(d.Key);
                 }
-                SceneManager.ProcessOps();
+                // Coroutines waiting on a finished scene operation resume before the new objects'
+                // first Start, as in Unity; scene operations they ask for are then applied in turn.
+                for (List<AsyncOperation> done = SceneManager.ProcessOps(); done.Count > 0; done = SceneManager.ProcessOps())
+                    Coroutine.Resume(done);
                 Input.EndFrame();
             }
             finally { s_InFrame = false; }

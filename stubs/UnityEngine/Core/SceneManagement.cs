@@ -107,9 +107,11 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        internal static void ProcessOps()
+        // Returns the operations it completed.
+        internal static List<AsyncOperation> ProcessOps()
         {
-            if (s_Processing) return;
+            var done = new List<AsyncOperation>();
+            if (s_Processing) return done;
             s_Processing = true;
             try
             {
@@ -120,9 +122,11 @@ namespace UnityEngine.SceneManagement
                     if (op.m_Unload != null) Unload(op.m_Unload);
                     else Load(op);
                     op.m_IsDone = true;
+                    done.Add(op);
                 }
             }
             finally { s_Processing = false; }
+            return done;
         }
 
         static void Load(SceneOperation op)
