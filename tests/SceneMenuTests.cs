@@ -186,13 +186,18 @@ public class SceneMenuTests
         Assert.Equal(1, QualitySettings.antiAliasing);
     }
 
-    [Fact] // Job 24: a stored vsync choice is reapplied at start (LoadPreferences); the toggle shows and changes it
+    [Fact] // Job 24: a stored vsync choice is reapplied at start (LoadPreferences), whatever the first
+           // scene holds; the toggle shows and changes it
     public void VsyncToggle()
     {
+        var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\"") { RedirectStandardOutput = true };
+        using (var run = System.Diagnostics.Process.Start(start))
+        {
+            Assert.Equal("0", run.StandardOutput.ReadToEnd());
+            run.WaitForExit();
+        }
         Engine.Reset();
         UnityEngine.PlayerPrefs.SetInt("VSYNC_ENABLED", 0);
-        Engine.Frame();
-        Assert.Equal(0, QualitySettings.vSyncCount);
         var t = Ui<VsyncSettingsToggle, Toggle>("m_Toggle");
         Assert.False(t.isOn);
         t.isOn = true;

@@ -161,6 +161,9 @@ namespace UnityEngine
         static void RuntimeInitialize()
         {
             var all = new List<MethodInfo>();
+            // The host's scripts load with it, as in Unity, even when nothing has touched them yet.
+            Assembly entry = Assembly.GetEntryAssembly();
+            if (entry != null) foreach (AssemblyName name in entry.GetReferencedAssemblies()) Assembly.Load(name);
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
                 List<MethodInfo> list;
