@@ -35,11 +35,6 @@ public class Rules : MonoBehaviour
 		}
 	}
 
-	void Update()
-	{
-		Push();
-	}
-
 	Quadrant[] Quadrants
 	{
 		get
