@@ -190,7 +190,7 @@ public class SceneMenuTests
            // scene holds; the toggle shows and changes it
     public void VsyncToggle()
     {
-        var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\"") { RedirectStandardOutput = true };
+        var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(FreshStart).Assembly.Location + "\"") { RedirectStandardOutput = true };
         using (var run = System.Diagnostics.Process.Start(start))
         {
             Assert.Equal("0", run.StandardOutput.ReadToEnd());

@@ -6,7 +6,7 @@ using Xunit;
 // The test assembly's own start, run in a fresh process by tests that need one: it loads a first
 // scene holding one plain object, so nothing has touched the game's assembly, runs two frames and
 // prints the vsync count.
-public static class Program
+public static class FreshStart
 {
     public static void Main()
     {
