@@ -203,6 +203,7 @@ public class Goal : Module
         if(!Application.isPlaying)
             return;
         Mananger.Remove(this);
+        Mananger.onIsDone.RemoveListener(OnPuzzleIsDone);
     }
 
     void Reset()

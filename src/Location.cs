@@ -144,7 +144,7 @@ public class Location : MonoBehaviour
         int bestMatchIndex = -1;
         int count = order.Count;
         // With two or fewer neighbours the linear scan is skipped and only the first and last
-        // entries are tested by true angle.
+        // entries are tested by true angle, the nearer of them winning.
         if(count > 2)
         {
             float lastWeightDelta = float.MaxValue;
@@ -152,6 +152,8 @@ public class Location : MonoBehaviour
             {
                 float weightTarget = order[i];
                 float weightDelta = Mathf.Abs(weightTarget - weight);
+                // Measured the short way round, so 6.2 and 0.1 count as close.
+                weightDelta = Mathf.Min(weightDelta, pi2 - weightDelta);
                 if (weightDelta <= threshold && weightDelta < lastWeightDelta)
                 {
                     bestMatchIndex = i;
@@ -160,14 +162,14 @@ public class Location : MonoBehaviour
             }
         }
     
-        // The scan compares raw differences and does not see 6.2 and 0.1 as close, so the first
-        // and last entries are checked again by real vector angle.
+        // With no match from the scan, the first and last entries are checked by real vector angle.
         if(bestMatchIndex < 0)
         {
             Vector2 targetVector = CalculateVector(weight);
             // Needs at least one neighbour; an empty order list throws here.
             Vector2 compareVector = CalculateVector(order[0]);
-            if (Vector2.Angle(compareVector, targetVector) * Mathf.Deg2Rad <= threshold)
+            float lastAngle = Vector2.Angle(CalculateVector(order[count - 1]), targetVector);
+            if (Vector2.Angle(compareVector, targetVector) * Mathf.Deg2Rad <= threshold && Vector2.Angle(compareVector, targetVector) <= lastAngle)
             {
                 return 0;
             }

@@ -102,7 +102,7 @@ public class Player : MonoBehaviour {
 						// Once this segment is used up, the leftover distance and the speed carry
 						// over to the head, so the line keeps shrinking without a pause.
 						if (m_Head) {
-							m_Head.Move(ds);
+							m_Head.Move(ds - m);
 							m_Head.m_StartVelocity = m_Velocity;
 
 							Destroy(gameObject);

@@ -96,9 +96,9 @@ public class PointHandler : MonoBehaviour, IDragHandler, IPointerUpHandler, IPoi
 			// that line.
 			trace = (dot2 / dot1 * a);
 			float dot0 = trace.sqrMagnitude;
-			// Less than 0.4 units along the line (squared 0.16) counts as letting go; within 0.05
-			// of the target the move is made.
-			if (dot0 > 0.16f) {
+			// Less than 0.4 units along the line (squared 0.16), or behind the origin, counts as
+			// letting go; within 0.05 of the target the move is made.
+			if (dot2 > 0f && dot0 > 0.16f) {
 				dot0 = (a.magnitude - Mathf.Sqrt(dot0));
 				if (dot0 < 0.05f) {
 					Rules.instance.MovePoint(this.direction);

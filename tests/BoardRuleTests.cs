@@ -22,6 +22,8 @@ public class BoardRuleTests : BoardTest
     [InlineData(new[] { 0.05f, 3f, 4.5f }, 6.25f, 0)]
     [InlineData(new[] { 0.2f, 6.2f }, 6.1f, 1)]
     [InlineData(new[] { 1.5f, 3f, 4.5f }, 0.05f, -1)]
+    [InlineData(new[] { 0.05f, 3f, 6f }, 6.25f, 0)] // the nearer one across the seam wins
+    [InlineData(new[] { 6f, 6.2f }, 6.15f, 1)] // of two, the nearer wins
     public void DirectionIndexAcrossSeam(float[] order, float weight, int expected)
     {
         Engine.Reset();

@@ -66,12 +66,13 @@ public class QuadrantTests
     // World to screen for Level.MakeCamera (centre (1,1), 120 px a unit on 1280x720).
     static Vector2 S(float x, float y = 0) => new Vector2(640 + (x - 1) * 120, 360 + (y - 1) * 120);
 
-    static void Drag(float from, float to)
+    static void Drag(float from, float to, float back = float.NaN)
     {
         var es = EventSystem.current;
         es.PointerDown(S(from));
         es.PointerDrag(S(to));
         Engine.Frame(3);
+        if (!float.IsNaN(back)) { es.PointerDrag(S(back)); Engine.Frame(3); to = back; }
         es.PointerUp(S(to));
         Engine.Frame(2);
     }
@@ -88,6 +89,8 @@ public class QuadrantTests
         Drag(0, 0.4f);
         Assert.Equal(new Vector3(0.2f, -0.3f, 0), a.point.transform.position);
         Assert.Equal(0, X(b));
+        Drag(0, 0.6f, -1); // dragged back behind the point by a step: no move
+        Assert.Equal(0, X(a));
         Drag(0, 1);
         Assert.Equal(new Vector3(1, 0, 0), a.point.transform.position);
         Assert.Equal(new Vector3(1, 2, 0), b.point.transform.position);
