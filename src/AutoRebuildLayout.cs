@@ -13,7 +13,8 @@ public class AutoRebuildLayout : MonoBehaviour
 
     void OnEnable()
     {
-        StartCoroutine(DelayedRebuild());
+        if (m_OnEnable)
+            StartCoroutine(DelayedRebuild());
     }
 
     IEnumerator DelayedRebuild()

@@ -61,7 +61,7 @@ public class GifTexture
         {
             return;
         }
-        owner.StopCoroutine(runtime);
+        this.owner.StopCoroutine(runtime);
         this.owner = null;
         runtime = null;
     }

@@ -18,9 +18,9 @@ public class Orientation : MonoBehaviour
 		add 
 		{ 
 			// Subscribing creates the hidden instance, so the event only fires once someone
-			// listens.
-			Instance(); 
+			// listens; the first listener is added before it, so its Awake reaches that listener.
 			_onOrientationChanged += value; 
+			Instance(); 
 		}
 
 		remove 

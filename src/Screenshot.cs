@@ -49,6 +49,10 @@ public class Screenshot : MonoBehaviour
 			int finalWidth = (int)(m_Width * m_ResolutionScale);
 			RenderTexture rt = new RenderTexture(finalWidth, finalHeight, 24);
 			m_Camera.targetTexture = rt;
+			if (Shot)
+			{
+				Destroy(Shot);
+			}
 			Shot = new Texture2D(finalWidth, finalHeight, TextureFormat.RGB24, false);
 			m_Camera.Render();
 			// ReadPixels copies from the active RenderTexture, so this must be set before reading.

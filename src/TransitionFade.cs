@@ -27,7 +27,7 @@ public class TransitionFade : Transition
     {
         if (startDelay > 0)
         {
-            yield return new WaitForSeconds(startDelay);
+            yield return new WaitForSecondsRealtime(startDelay);
         }
         else
         {

@@ -46,7 +46,8 @@ public class TransitionIris : Transition
 
 			image.gameObject.SetActive(false);
 
-			PreserveAspect();
+			if (preserveAspect)
+				PreserveAspect();
 		}
 
 		/// <summary>
@@ -61,7 +62,7 @@ public class TransitionIris : Transition
 			}
 
 			if (startDelay > 0f)
-				yield return new WaitForSeconds(startDelay);
+				yield return new WaitForSecondsRealtime(startDelay);
 			else
 				yield return null;
 
@@ -83,7 +84,8 @@ public class TransitionIris : Transition
 
 		void Update()
 		{
-			PreserveAspect();
+			if (preserveAspect)
+				PreserveAspect();
 		}
 
 		/// <summary>

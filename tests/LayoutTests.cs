@@ -69,6 +69,8 @@ public class LayoutTests
         var fit = On<Z.FixedFitScreen>(cam, "bounds", new Vector2(bx, by));
         var sec = Make<Z.Section>("source", fit, "percentage", new Vector2(0.5f, 0.25f));
         var box = new GameObject("Box", typeof(BoxCollider2D));
+        foreach (var name in new[] { "", "BoxCollider2D" }) // no type found: it sets nothing, and the box after it still gets its size
+            On<Z.SetValue>(new GameObject("Bad", typeof(BoxCollider2D)), "source", sec, "component", name, "member", "size", "value", Z.RectangleValueType.SizeVector);
         On<Z.SetValue>(box, "source", sec, "component", "UnityEngine.BoxCollider2D", "member", "size", "value", Z.RectangleValueType.SizeVector);
         Engine.Frame();
         Res(sw, sh);

@@ -71,6 +71,7 @@ public class SceneMenuTests
         {
             off |= !Input.enableInput && EventSystem.current == null && overlay && overlay.activeSelf;
             Engine.Frame();
+            if (builds == 2) Time.timeScale = 0; // the new scene pauses the game: the overlay still opens
         }
         Engine.Frame(2);
         Assert.Equal(reload ? "Menu" : "Game", SceneManager.GetActiveScene().name);
@@ -78,6 +79,7 @@ public class SceneMenuTests
         Assert.True(Input.enableInput);
         Assert.NotNull(EventSystem.current);
         Assert.Equal(kind == 1 || kind == 2, off);
+        Assert.False(overlay && overlay.activeSelf);
         if (kind == 3)
         {
             var animator = overlay.GetComponentInParent<Animator>();

@@ -122,6 +122,10 @@ public class ScreenTests
     public void OrientationChangesSettings()
     {
         Engine.Reset();
+        var first = new List<OrientationType>();
+        Orientation.onOrientationChanged += first.Add;
+        Orientation.onOrientationChanged -= first.Add;
+        Assert.Equal(new[] { OrientationType.Landscape }, first);
         GameObject p = new GameObject("portrait"), l = new GameObject("landscape"), go = new GameObject("G");
         Make<ScreenOrientationActivatesObject>("portrait", p, "landscape", l);
         go.transform.localPosition = new Vector3(1, 0, 0);

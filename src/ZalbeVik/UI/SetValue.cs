@@ -28,6 +28,8 @@ namespace ZalbeVik.UI
 			// component must be a full type name including its namespace, as Assembly.GetType
 			// needs.
 			Type InputType = FindType(component);
+			if (InputType == null)
+				return;
 			_component = this.GetComponent(InputType);
 			PropertyInfo property = InputType.GetProperty(member);
 			// A property is preferred, then a field, then a one-argument method, each only if its
@@ -127,6 +129,9 @@ namespace ZalbeVik.UI
 		public static Type FindType(string typeName)
 		{
 			Type returnType = null;
+			// Assembly.GetType throws on an empty or null name; no type is found then.
+			if (string.IsNullOrEmpty(typeName))
+				return null;
 			foreach (var assembly in assemblies)
 			{
 				returnType = assembly.GetType(typeName);
