@@ -168,8 +168,9 @@ public class Location : MonoBehaviour
             Vector2 targetVector = CalculateVector(weight);
             // Needs at least one neighbour; an empty order list throws here.
             Vector2 compareVector = CalculateVector(order[0]);
+            float firstAngle = Vector2.Angle(compareVector, targetVector);
             float lastAngle = Vector2.Angle(CalculateVector(order[count - 1]), targetVector);
-            if (Vector2.Angle(compareVector, targetVector) * Mathf.Deg2Rad <= threshold && Vector2.Angle(compareVector, targetVector) <= lastAngle)
+            if (firstAngle * Mathf.Deg2Rad <= threshold && firstAngle <= lastAngle)
             {
                 return 0;
             }
