@@ -45,7 +45,7 @@ public class BoardModuleTests : BoardTest
         return w.ToString();
     }
 
-    // Job 10: a Locker locks and tints the entering player; an Unlocker frees it while occupied.
+    // A Locker locks and tints the entering player; an Unlocker frees it while occupied.
     [Fact]
     public void LockerLocksPlayerWhileUnlockerIsEmpty()
     {
@@ -77,7 +77,7 @@ public class BoardModuleTests : BoardTest
         Assert.True(p0.ignoreInput);
     }
 
-    // Job 11: a PushButton opens its line while pressed (or for good with keepState), tweens its
+    // A PushButton opens its line while pressed (or for good with keepState), tweens its
     // connection and drives its animators.
     [Theory]
     [InlineData(false)]
@@ -128,7 +128,7 @@ public class BoardModuleTests : BoardTest
         return goal;
     }
 
-    // Job 12: entering a Trap blasts and resets the goals within its radius on its layers.
+    // Entering a Trap blasts and resets the goals within its radius on its layers.
     [Fact]
     public void TrapResetsGoalsInRadiusOnItsLayers()
     {
@@ -165,7 +165,7 @@ public class BoardModuleTests : BoardTest
         return l;
     }
 
-    // Job 13: AnimDraw reveals the board from its seed; PushButton and Unlocker wait for isAnimDone.
+    // AnimDraw reveals the board from its seed; PushButton and Unlocker wait for isAnimDone.
     [Fact]
     public void AnimDrawRevealsBoardFromSeed()
     {
@@ -206,7 +206,7 @@ public class BoardModuleTests : BoardTest
         Assert.Equal(0f, Cutoff(wire));
     }
 
-    // Job 14: NextLevel stops at the licence check: nothing loads.
+    // NextLevel stops at the licence check: nothing loads.
     [Fact]
     public void NextLevelStopsAtLicenceCheck()
     {
@@ -221,7 +221,7 @@ public class BoardModuleTests : BoardTest
         Assert.True(Camera.main);
     }
 
-    // Job 14: LoadLevelWithAnimation loads the next level beside the old one, pans the camera into
+    // LoadLevelWithAnimation loads the next level beside the old one, pans the camera into
     // it (input paused) and unloads the old level, which takes no part of the new one with it.
     [Fact]
     public void LoadLevelWithAnimationPansIntoNextLevel()
@@ -265,7 +265,7 @@ public class BoardModuleTests : BoardTest
         return NewRules.instance;
     }
 
-    // Job 15: ToggleHudOpen opens the HUD, which closes by itself after m_HudKeepOpenFor; toggling
+    // ToggleHudOpen opens the HUD, which closes by itself after m_HudKeepOpenFor; toggling
     // again closes it.
     [Fact]
     public void HudClosesByItself()
@@ -282,7 +282,7 @@ public class BoardModuleTests : BoardTest
         Assert.False(hud.GetBool("Open"));
     }
 
-    // Job 15: CloseHud closes at once and stops the countdown; each reopening restarts it in full.
+    // CloseHud closes at once and stops the countdown; each reopening restarts it in full.
     [Fact]
     public void HudReopenRestartsCountdown()
     {
@@ -301,7 +301,7 @@ public class BoardModuleTests : BoardTest
         Assert.False(hud.GetBool("Open"));
     }
 
-    // Job 16: ExitToMenus asks first; "No" resumes the level, "Yes" opens the menus.
+    // ExitToMenus asks first; "No" resumes the level, "Yes" opens the menus.
     [Fact]
     public void ExitToMenusAsksFirst()
     {
@@ -326,7 +326,7 @@ public class BoardModuleTests : BoardTest
         Assert.Equal("Menus_Mobile", SceneManager.GetActiveScene().name);
     }
 
-    // Job 16: once the level is done, ExitToMenus leaves without asking.
+    // Once the level is done, ExitToMenus leaves without asking.
     [Fact]
     public void ExitToMenusWhenDoneDoesNotAsk()
     {
@@ -341,7 +341,7 @@ public class BoardModuleTests : BoardTest
         Assert.Equal("Menus_Mobile", SceneManager.GetActiveScene().name);
     }
 
-    // Job 16: RestartLevel reloads the level from its start.
+    // RestartLevel reloads the level from its start.
     [Fact]
     public void RestartLevelReloads()
     {
@@ -352,7 +352,7 @@ public class BoardModuleTests : BoardTest
         Assert.Equal("A", Player.activePlayers.Single().currentLocation.name);
     }
 
-    // Job 16: RateUs asks the store for a rating; PreviousLevel only reports it is gone.
+    // RateUs asks the store for a rating; PreviousLevel only reports it is gone.
     [Fact]
     public void RateUsAndPreviousLevel()
     {
@@ -362,7 +362,7 @@ public class BoardModuleTests : BoardTest
         Assert.Contains("Previous level is no longer supported", Log(NewRules.instance.PreviousLevel));
     }
 
-    // Job 17: the hidden tutorial hint comes back after 5 s without input; StopTutorial hides it
+    // The hidden tutorial hint comes back after 5 s without input; StopTutorial hides it
     // and restarts the count.
     [Fact]
     public void TutorialHintReturnsAfterIdle()
@@ -385,7 +385,7 @@ public class BoardModuleTests : BoardTest
         Assert.False(hint.activeSelf);
     }
 
-    // Job 17: losing focus stops input until focus returns.
+    // Losing focus stops input until focus returns.
     [Fact]
     public void FocusLossStopsInput()
     {
@@ -399,7 +399,7 @@ public class BoardModuleTests : BoardTest
         Assert.Equal("B", p.currentLocation.name);
     }
 
-    // Job 18: Split only warns it is obsolete; Swap only tracks cursors: players pass both.
+    // Split only warns it is obsolete; Swap only tracks cursors: players pass both.
     [Fact]
     public void SplitWarnsAndSwapOnlyTracks()
     {

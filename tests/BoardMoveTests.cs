@@ -72,7 +72,7 @@ public abstract class BoardTest : System.IDisposable
 
 public class BoardMoveTests : BoardTest
 {
-    [Fact] // Job 1: handlers, event system, final panel hidden, available stars stored a frame later
+    [Fact] // Handlers, event system, final panel hidden, available stars stored a frame later
     public void LevelStart()
     {
         Engine.Reset();
@@ -86,7 +86,7 @@ public class BoardMoveTests : BoardTest
         Assert.Equal(2, LevelDataHelper.GetLevelDataByName("Level1").pointsAvaliable);
     }
 
-    [Fact] // Job 2: no line that way plays "Wall"; a line carries the player; arrival lights the goal
+    [Fact] // No line that way plays "Wall"; a line carries the player; arrival lights the goal
     public void KeyboardMove()
     {
         Engine.Reset();
@@ -102,7 +102,7 @@ public class BoardMoveTests : BoardTest
         Assert.True(Goal.Mananger.goals.Single().state);
     }
 
-    [Theory] // Job 3: a drag fires past 0.2 cm at the screen's dpi (96 when unknown)
+    [Theory] // A drag fires past 0.2 cm at the screen's dpi (96 when unknown)
     [InlineData(0f, 5f, 10f)]
     [InlineData(300f, 20f, 30f)]
     public void SwipeMove(float dpi, float under, float over)
@@ -122,7 +122,7 @@ public class BoardMoveTests : BoardTest
         Assert.Equal("B", Only.currentLocation.name);
     }
 
-    [Fact] // Job 4: in a row of two, the rear player waits for the front one to leave and follows,
+    [Fact] // In a row of two, the rear player waits for the front one to leave and follows,
             // whichever of them is served first (D then A swaps front and rear)
     public void OccupiedTargetWaits()
     {
@@ -152,7 +152,7 @@ public class BoardMoveTests : BoardTest
         line.enabled = true;
     }
 
-    [Fact] // Job 5: two players heading for one location meet and both bounce back
+    [Fact] // Two players heading for one location meet and both bounce back
     public void MeetingPlayersBounce()
     {
         Engine.Reset();
@@ -176,7 +176,7 @@ public class BoardMoveTests : BoardTest
         Near(b.transform.position, p[1].transform.position);
     }
 
-    [Fact] // Job 6: the trail follows the player and shrinks behind it
+    [Fact] // The trail follows the player and shrinks behind it
     public void TrailFollowsAndShrinks()
     {
         Engine.Reset();
@@ -193,7 +193,7 @@ public class BoardMoveTests : BoardTest
         Assert.Equal(1, line.positionCount);
     }
 
-    [Fact] // Job 7: all goals lit: best points kept, time averaged in, final panel, zoom back, input off
+    [Fact] // All goals lit: best points kept, time averaged in, final panel, zoom back, input off
     public void AllGoalsLitCompletesLevel()
     {
         Engine.Reset();
@@ -215,7 +215,7 @@ public class BoardMoveTests : BoardTest
         Assert.InRange(Camera.main.orthographicSize, 4.49f, 4.6f);
     }
 
-    [Fact] // Job 8: stars count as available, give a point once, and a star left ghosts
+    [Fact] // Stars count as available, give a point once, and a star left ghosts
     public void StarsPickedOnceLeftOnesGhost()
     {
         Engine.Reset();
@@ -247,7 +247,7 @@ public class BoardMoveTests : BoardTest
         Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Falling(Clone)");
     }
 
-    [Fact] // Job 9: a checkpoint sets the spawn; a teleport sends the player there, pushing the occupant out
+    [Fact] // A checkpoint sets the spawn; a teleport sends the player there, pushing the occupant out
     public void CheckpointAndTeleport()
     {
         Engine.Reset();

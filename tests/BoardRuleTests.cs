@@ -4,7 +4,7 @@ using Xunit;
 
 public class BoardRuleTests : BoardTest
 {
-    [Fact] // Jobs 2-3 rest on it: neighbours kept sorted by angle, order parallel, on add and remove
+    [Fact] // Neighbours kept sorted by angle, order parallel, on add and remove
     public void NeighboursInAngleOrder()
     {
         Engine.Reset();
@@ -16,7 +16,7 @@ public class BoardRuleTests : BoardTest
         Assert.Equal(1, o.FindCurrentDirectionIndex(Mathf.PI * 1.5f, 0.1f));
     }
 
-    [Theory] // Jobs 2-3: the direction within 15 degrees of the input, also across the 0/2pi seam
+    [Theory] // The direction within 15 degrees of the input, also across the 0/2pi seam
     [InlineData(new[] { 0.1f, 3f, 6.2f }, 6.25f, 2)]
     [InlineData(new[] { 1.5f, 3f, 6.25f }, 0.05f, 2)]
     [InlineData(new[] { 0.05f, 3f, 4.5f }, 6.25f, 0)]
@@ -32,7 +32,7 @@ public class BoardRuleTests : BoardTest
         Assert.Equal(expected, o.FindCurrentDirectionIndex(weight, 15 * Mathf.Deg2Rad));
     }
 
-    [Fact] // Job 7 rests on it: all goals lit 3 frames in a row, an unlit goal restarts the count
+    [Fact] // All goals lit 3 frames in a row, an unlit goal restarts the count
     public void GoalsLitThreeFrames()
     {
         Engine.Reset();
@@ -57,7 +57,7 @@ public class BoardRuleTests : BoardTest
         Assert.Equal(1, fired);
     }
 
-    [Fact] // Jobs 2-4 rest on it: each wait change counts once; keys are dropped while any player waits
+    [Fact] // Each wait change counts once; keys are dropped while any player waits
     public void WaitCountsAndBlocksKeys()
     {
         Engine.Reset();
@@ -75,7 +75,7 @@ public class BoardRuleTests : BoardTest
         Assert.Equal("B", Only.currentLocation.name);
     }
 
-    [Fact] // Job 4's error path: a target still occupied after the wait plays "Wall"
+    [Fact] // A target still occupied after the wait plays "Wall"
     public void WaitedMoveStillBlockedHitsWall()
     {
         Engine.Reset();

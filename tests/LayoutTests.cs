@@ -25,7 +25,7 @@ static class Rig
 
 public class LayoutTests
 {
-    [Fact] // Job 34: PixelPerfect sizes the camera and feeds a Section the view; a resize flows down
+    [Fact] // PixelPerfect sizes the camera and feeds a Section the view; a resize flows down
     public void PixelPerfectFeedsSection()
     {
         Engine.Reset();
@@ -43,7 +43,7 @@ public class LayoutTests
         Near(-8.6f, -3.4f, 19.2f, 2.7f, s.Rectangle());
     }
 
-    [Theory] // Job 34 rests on it: Section's size (Clamp bounds it), four anchors; others stay centred
+    [Theory] // Section's size (Clamp bounds it), four anchors; others stay centred
     [InlineData(SectionMethod.Unconstrained, AnchorType.MiddleCenter, 2.5f, 7.5f, 5, 5)]
     [InlineData(SectionMethod.Clamp, AnchorType.LowerCenter, 3, 0, 4, 6)]
     [InlineData(SectionMethod.Unconstrained, AnchorType.MiddleRight, 5, 7.5f, 5, 5)]
@@ -58,7 +58,7 @@ public class LayoutTests
         Near(x, y, w, h, s.Rectangle());
     }
 
-    [Theory] // Job 35: FixedFitScreen fits the camera to its bounds on a resize; Section, SetValue pass it on
+    [Theory] // FixedFitScreen fits the camera to its bounds on a resize; Section, SetValue pass it on
     [InlineData(1000, 2000, 16, 20, 16, 8, 8)]
     [InlineData(1000, 2000, 10, 30, 15, 7.5f, 7.5f)]
     [InlineData(2000, 1000, 16, 20, 10.24f, 20.48f, 5.12f)]
@@ -86,7 +86,7 @@ public class LayoutTests
         protected override void GetSource() { alias = target; }
     }
 
-    [Fact] // Job 35: FixedScreen's view, read through a RectSourceAlias subclass, follows ortho size and screen
+    [Fact] // FixedScreen's view, read through a RectSourceAlias subclass, follows ortho size and screen
     public void FixedScreenThroughAlias()
     {
         Engine.Reset();
@@ -102,7 +102,7 @@ public class LayoutTests
         Near(-2.8125f, -5, 5.625f, 10, sec.Rectangle);
     }
 
-    [Fact] // Job 35: Float lays out once (LowerCenter: top edge on the origin); only the editor relayouts
+    [Fact] // Float lays out once (LowerCenter: top edge on the origin); only the editor relayouts
     public void FloatOnceOutsideEditor()
     {
         Engine.Reset();
@@ -116,7 +116,7 @@ public class LayoutTests
         Near(-3, -2, 6, 2, f.Rectangle);
     }
 
-    [Fact] // Job 35: Layer sets its renderer's sorting at start; without a renderer it only stores it
+    [Fact] // Layer sets its renderer's sorting at start; without a renderer it only stores it
     public void LayerSortsRenderer()
     {
         Engine.Reset();
@@ -144,7 +144,7 @@ public class LayoutTests
         public new Vector2 w;
     }
 
-    [Theory] // Job 35 rests on it: SetValue takes a property, else a field, else a method, of the value's type
+    [Theory] // SetValue takes a property, else a field, else a method, of the value's type
     [InlineData("v", Z.RectangleValueType.SizeVector, "4,2|0|0,0|0")]
     [InlineData("v", Z.RectangleValueType.Width, "0,0|4|0,0|0")]
     [InlineData("w", Z.RectangleValueType.SizeVector, "0,0|0|4,2|0")]

@@ -32,7 +32,7 @@ public class MediaTests
 
     static readonly Color32 Red = new Color32(255, 0, 0, 255), Blue = new Color32(0, 0, 255, 255);
 
-    // Job 27: TakeShot renders the main camera's background into a texture of the scaled screen size and shows it.
+    // TakeShot renders the main camera's background into a texture of the scaled screen size and shows it.
     [Fact]
     public void TakeShot_RendersMainCameraIntoImage()
     {
@@ -78,7 +78,7 @@ public class MediaTests
     // Texture rows go bottom first: (top, bottom) colours of the shown frame.
     static (Color32, Color32) Rows(Texture2D t) => (t.GetPixel(1, 1), t.GetPixel(0, 0));
 
-    // Job 28: GifTexture decodes every frame and plays them in turn with their delays, looping.
+    // GifTexture decodes every frame and plays them in turn with their delays, looping.
     [Fact]
     public void GifTexture_PlaysFramesWithTheirDelays()
     {
@@ -107,7 +107,7 @@ public class MediaTests
         Assert.True(sprite == null);
     }
 
-    // Job 28 error path: bytes that are no image fail to decode.
+    // Bytes that are no image fail to decode.
     [Fact]
     public void GifTexture_RejectsNonImage()
     {
@@ -115,7 +115,7 @@ public class MediaTests
         Assert.Throws<System.IO.InvalidDataException>(() => gif.Decoder);
     }
 
-    // Job 29: GradientSprite builds a one-pixel strip sampling the gradient at i/steps and shows it.
+    // GradientSprite builds a one-pixel strip sampling the gradient at i/steps and shows it.
     [Fact]
     public void GradientSprite_BuildsStripFromGradient()
     {
@@ -141,7 +141,7 @@ public class MediaTests
         Assert.True(now == null);
     }
 
-    // Job 30: JoinedCursorsAnim sends its children's offsets from the sprite's corner and its colours to its own material.
+    // JoinedCursorsAnim sends its children's offsets from the sprite's corner and its colours to its own material.
     [Fact]
     public void JoinedCursorsAnim_FeedsMaterial()
     {
@@ -173,7 +173,7 @@ public class MediaTests
         Assert.Equal(Vector4.zero, m.GetVectorArray("_Vectors")[0]);
     }
 
-    // Job 31: ColorPicker picks one index for both the camera background and the material colour.
+    // ColorPicker picks one index for both the camera background and the material colour.
     [Fact]
     public void ColorPicker_PairsBackgroundAndMaterial()
     {
@@ -195,7 +195,7 @@ public class MediaTests
 
     static AudioSource[] Sources() => Object.FindObjectsOfType<AudioSource>();
 
-    // Job 32: PickOneAndPlay plays one of the clips through a temporary "One shot audio" source that goes when the clip ends.
+    // PickOneAndPlay plays one of the clips through a temporary "One shot audio" source that goes when the clip ends.
     [Fact]
     public void PickOneAndPlay_PlaysPickedClipOnTemporarySource()
     {
@@ -228,7 +228,7 @@ public class MediaTests
         Assert.Empty(Sources());
     }
 
-    // Job 32: Sonorize2D scales a clip's volume by the effects and master gains in dB; a null clip plays nothing.
+    // Sonorize2D scales a clip's volume by the effects and master gains in dB; a null clip plays nothing.
     [Fact]
     public void Sonorize2D_PlaysAtSettingsVolume()
     {
@@ -245,7 +245,7 @@ public class MediaTests
 
     static IEnumerator Count(int[] n) { while (true) { n[0]++; yield return null; } }
 
-    // Job 33: CoroutinesMananger runs routines on a hidden object that outlives scene loads, until stopped.
+    // CoroutinesMananger runs routines on a hidden object that outlives scene loads, until stopped.
     [Fact]
     public void CoroutinesMananger_RunsAcrossSceneLoads()
     {
@@ -262,7 +262,7 @@ public class MediaTests
         Assert.Equal(4, n[0]);
     }
 
-    // Job 33: array helpers and IndexedArray.
+    // Array helpers and IndexedArray.
     [Fact]
     public void ArrayHelpers_PickFindShuffleAndIndex()
     {
@@ -283,7 +283,7 @@ public class MediaTests
         Assert.Equal("caed", new string(x1.ToArray()));
     }
 
-    // Job 33 rule: the flat index of a 2D array runs down the first dimension first.
+    // The flat index of a 2D array runs down the first dimension first.
     [Fact]
     public void ArrayExtensions_FlatIndexRunsDownFirstDimension()
     {

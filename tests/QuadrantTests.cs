@@ -82,7 +82,7 @@ public class QuadrantTests
     static void Call(Connection c, string method) =>
         typeof(Connection).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, null);
 
-    [Fact] // Job 19: a drag on a point past half a unit onto the neighbour moves every quadrant's point
+    [Fact] // A drag on a point past half a unit onto the neighbour moves every quadrant's point
     public void DragMovesEveryPoint()
     {
         Load();
@@ -96,7 +96,7 @@ public class QuadrantTests
         Assert.Equal(new Vector3(1, 2, 0), b.point.transform.position);
     }
 
-    [Fact] // Job 19: Awake snaps each attachment to the nearest connection within one unit; one farther gets none
+    [Fact] // Awake snaps each attachment to the nearest connection within one unit; one farther gets none
     public void SnapWithinOneUnit()
     {
         Engine.Reset();
@@ -106,7 +106,7 @@ public class QuadrantTests
         Assert.Same(q.connections[2], q.attachments[2].currentConnection);
     }
 
-    [Fact] // Job 19: a point landing on a Hazard restarts the level
+    [Fact] // A point landing on a Hazard restarts the level
     public void HazardRestarts()
     {
         Load((0, typeof(Hazard), 1));
@@ -115,7 +115,7 @@ public class QuadrantTests
         Assert.Equal(0, X(a));
     }
 
-    [Fact] // Job 19: a point over its target stays; all over targets ends the level at the licence check
+    [Fact] // A point over its target stays; all over targets ends the level at the licence check
     public void TargetsStopAtLicence()
     {
         Load((0, typeof(TargetAttachment), 2), (1, typeof(TargetAttachment), 1));
@@ -131,7 +131,7 @@ public class QuadrantTests
         Assert.Equal(1, builds);
     }
 
-    [Fact] // Job 19: a Pad triggers "Behave" and pushes the point landing on it one more step
+    [Fact] // A Pad triggers "Behave" and pushes the point landing on it one more step
     public void PadPushes()
     {
         Load((0, typeof(Pad), 1));
@@ -142,7 +142,7 @@ public class QuadrantTests
         Assert.True(animator.GetBool("Behave"));
     }
 
-    [Fact] // Job 20: "Make Two Way Connections" adds the missing back links, and only those
+    [Fact] // "Make Two Way Connections" adds the missing back links, and only those
     public void MakeTwoWayConnections()
     {
         Engine.Reset();
@@ -157,7 +157,7 @@ public class QuadrantTests
         Assert.Equal(new[] { c[1].gameObject, c[2].gameObject }, c[0].next);
     }
 
-    [Fact] // Job 20: "Log Attachments" writes type, name and quadrant of each attachment on the connection
+    [Fact] // "Log Attachments" writes type, name and quadrant of each attachment on the connection
     public void LogAttachments()
     {
         Engine.Reset();

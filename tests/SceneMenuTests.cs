@@ -48,7 +48,7 @@ public class SceneMenuTests
         return overlay;
     }
 
-    [Theory] // Job 21: ChangeTo and Reload: close, load, open; input and event systems off meanwhile
+    [Theory] // ChangeTo and Reload: close, load, open; input and event systems off meanwhile
     [InlineData(0, false)] [InlineData(0, true)] [InlineData(1, false)] [InlineData(1, true)]
     [InlineData(2, false)] [InlineData(2, true)] [InlineData(3, false)] [InlineData(3, true)]
     public void TransitionLoads(int kind, bool reload)
@@ -88,7 +88,7 @@ public class SceneMenuTests
         }
     }
 
-    [Fact] // Job 22: the music fades out; BackToTitle shows the title's once-a-session parts again; store; more games
+    [Fact] // The music fades out; BackToTitle shows the title's once-a-session parts again; store; more games
     public void CreditsScreen()
     {
         Engine.Reset();
@@ -132,7 +132,7 @@ public class SceneMenuTests
 
     static GameObject[] Options() => SceneManager.GetActiveScene().GetRootGameObjects().Where(g => g.name == "Options(Clone)").ToArray();
 
-    [Fact] // Job 23: the options button opens the Options prefab once until it is closed
+    [Fact] // The options button opens the Options prefab once until it is closed
     public void OptionsOpenOncePerClose()
     {
         Engine.Reset();
@@ -161,7 +161,7 @@ public class SceneMenuTests
         return ui;
     }
 
-    [Fact] // Job 24: quality levels listed by their localized names; a pick sets the level
+    [Fact] // Quality levels listed by their localized names; a pick sets the level
     public void QualityDropdown()
     {
         Engine.Reset();
@@ -173,7 +173,7 @@ public class SceneMenuTests
         Assert.Equal(5, QualitySettings.GetQualityLevel());
     }
 
-    [Fact] // Job 24: antialiasing shows the level of the sample count, stores a pick and applies it as samples
+    [Fact] // Antialiasing shows the level of the sample count, stores a pick and applies it as samples
     public void AntialiasingDropdown()
     {
         Engine.Reset();
@@ -188,7 +188,7 @@ public class SceneMenuTests
         Assert.Equal(1, QualitySettings.antiAliasing);
     }
 
-    [Fact] // Job 24: a stored vsync choice is reapplied at start (LoadPreferences), whatever the first
+    [Fact] // A stored vsync choice is reapplied at start (LoadPreferences), whatever the first
            // scene holds; the toggle shows and changes it
     public void VsyncToggle()
     {
@@ -207,7 +207,7 @@ public class SceneMenuTests
         Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("VSYNC_ENABLED"));
     }
 
-    [Fact] // Job 24: the toggle sets fullscreen and follows a change made elsewhere
+    [Fact] // The toggle sets fullscreen and follows a change made elsewhere
     public void FullscreenToggle()
     {
         Engine.Reset();
@@ -222,7 +222,7 @@ public class SceneMenuTests
         Assert.False(t.isOn);
     }
 
-    [Fact] // Job 24: volume sliders show the stored volumes as amplitudes and store a change in dB
+    [Fact] // Volume sliders show the stored volumes as amplitudes and store a change in dB
     public void VolumeSliders()
     {
         Engine.Reset();
@@ -267,7 +267,7 @@ public class SceneMenuTests
         return d;
     }
 
-    [Fact] // Job 25: languages listed, the preferred picked; a change stores and loads it, reloads the scene, reopens the options
+    [Fact] // Languages listed, the preferred picked; a change stores and loads it, reloads the scene, reopens the options
     public void PickLanguage()
     {
         Engine.Reset();
@@ -319,7 +319,7 @@ public class SceneMenuTests
         return promo;
     }
 
-    [Fact] // Job 26: the promo is fetched and shown with the localized headline; Checkout opens its link; Dismiss
+    [Fact] // The promo is fetched and shown with the localized headline; Checkout opens its link; Dismiss
     public void PromoShown()
     {
         Engine.Reset();
@@ -338,7 +338,7 @@ public class SceneMenuTests
         Assert.Equal(2, defaults);
     }
 
-    [Theory] // Job 26: a 404 and a promo with no link invoke defaultEvent instead of the panel
+    [Theory] // A 404 and a promo with no link invoke defaultEvent instead of the panel
     [InlineData("missing", "")]
     [InlineData("", "\"links\":{}")]
     public void PromoFallsBack(string path, string links)

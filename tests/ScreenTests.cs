@@ -14,7 +14,7 @@ public class ScreenTests
     static Sprite Spr(float w, float h) => Sprite.Create(null, new Rect(0, 0, w, h), Vector2.zero);
     static UnityEvent Log(List<string> log, string s) { var e = new UnityEvent(); e.AddListener(() => log.Add(s)); return e; }
 
-    [Theory] // Job 36: CameraAnchor: anchor plus pixel offset; desktop follows a resize, mobile places once
+    [Theory] // CameraAnchor: anchor plus pixel offset; desktop follows a resize, mobile places once
     [InlineData(RuntimePlatform.LinuxPlayer, CameraAnchor.AnchorType.UpperRight, -50, -20, 5.9f, 3.4f, 3.1f, 6.2f)]
     [InlineData(RuntimePlatform.Android, CameraAnchor.AnchorType.LowerLeft, 50, 20, -5.9f, -3.4f, -5.9f, -3.4f)]
     public void CameraAnchorPlaces(RuntimePlatform p, CameraAnchor.AnchorType type, float ox, float oy, float x1, float y1, float x2, float y2)
@@ -30,7 +30,7 @@ public class ScreenTests
         Near(x2, y2, 5, go.transform.localPosition);
     }
 
-    [Fact] // Job 36: DpiScale: authored over runtime pixels per meter (dpi with floor 100, then a PixelPerfect)
+    [Fact] // DpiScale: authored over runtime pixels per meter (dpi with floor 100, then a PixelPerfect)
     public void DpiScaleFollowsPixelsPerMeter()
     {
         Engine.Reset();
@@ -43,7 +43,7 @@ public class ScreenTests
         Near(0.5f, 0.5f, 0.5f, s.localScale);
     }
 
-    [Theory] // Job 36: DpiSwap shows "less" up to the threshold dpi, "more" above it
+    [Theory] // DpiSwap shows "less" up to the threshold dpi, "more" above it
     [InlineData(200, true)]
     [InlineData(201, false)]
     public void DpiSwapPicks(float dpi, bool less)
@@ -56,7 +56,7 @@ public class ScreenTests
         Assert.True(less == l.activeSelf && less != m.activeSelf);
     }
 
-    [Theory] // Job 36: DensitySelect shows the first bucket at or above the clamped dpi
+    [Theory] // DensitySelect shows the first bucket at or above the clamped dpi
     [InlineData(96, 0)]
     [InlineData(200, 2)]
     [InlineData(500, 3)]
@@ -70,7 +70,7 @@ public class ScreenTests
         for (int i = 0; i < 4; i++) Assert.Equal(i == shown, objs[i].activeSelf);
     }
 
-    [Fact] // Job 36: FillScreen scales to a quarter of the screen pixels, following a resize
+    [Fact] // FillScreen scales to a quarter of the screen pixels, following a resize
     public void FillScreenFollowsScreen()
     {
         Engine.Reset();
@@ -81,7 +81,7 @@ public class ScreenTests
         Near(270, 480, 1, f.localScale);
     }
 
-    [Fact] // Job 36: ResizeBasedOnResolution scales each axis against the reference resolution
+    [Fact] // ResizeBasedOnResolution scales each axis against the reference resolution
     public void ResizeAgainstReference()
     {
         Engine.Reset();
@@ -92,7 +92,7 @@ public class ScreenTests
         Near(1, 0.5f, 1, r.localScale);
     }
 
-    [Fact] // Job 36: ScreenPercentage: a share of the screen width, at most 1
+    [Fact] // ScreenPercentage: a share of the screen width, at most 1
     public void ScreenPercentageScales()
     {
         Engine.Reset();
@@ -105,7 +105,7 @@ public class ScreenTests
         Near(1, 1, 1, go.transform.localScale);
     }
 
-    [Fact] // Job 36: SwapByScreen: the first sprite fitting width and half height, else the last
+    [Fact] // SwapByScreen: the first sprite fitting width and half height, else the last
     public void SwapByScreenPicks()
     {
         Engine.Reset();
@@ -118,7 +118,7 @@ public class ScreenTests
         Assert.Same(big, sr.sprite);
     }
 
-    [Fact] // Job 37: turning the screen swaps objects, transform settings and camera settings
+    [Fact] // Turning the screen swaps objects, transform settings and camera settings
     public void OrientationChangesSettings()
     {
         Engine.Reset();
@@ -143,7 +143,7 @@ public class ScreenTests
         Near(1, 1, 1, go.transform.localScale);
     }
 
-    [Theory] // Job 37: KeepObjectStanding turns with the main camera (from its start or identity); stops without it
+    [Theory] // KeepObjectStanding turns with the main camera (from its start or identity); stops without it
     [InlineData(false, 90)]
     [InlineData(true, 120)]
     public void KeepsObjectStanding(bool identity, float z)
@@ -160,7 +160,7 @@ public class ScreenTests
         Assert.False(k.enabled);
     }
 
-    [Theory] // Job 38: DisableBehaviourIfOther: the target mirrors the other, or its opposite
+    [Theory] // DisableBehaviourIfOther: the target mirrors the other, or its opposite
     [InlineData(true, false)]
     [InlineData(false, true)]
     public void DisableBehaviourIfOtherMirrors(bool isDisabled, bool viaBehaviour)
@@ -176,7 +176,7 @@ public class ScreenTests
         Assert.Equal(!isDisabled, target.enabled);
     }
 
-    [Theory] // Job 38: DisableForRuntimePlataform: inactive on listed platforms only
+    [Theory] // DisableForRuntimePlataform: inactive on listed platforms only
     [InlineData(RuntimePlatform.Android, false)]
     [InlineData(RuntimePlatform.LinuxPlayer, true)]
     public void DisableForPlatform(RuntimePlatform p, bool active)
@@ -187,7 +187,7 @@ public class ScreenTests
         Assert.Equal(active, d.gameObject.activeSelf);
     }
 
-    [Fact] // Job 38: SwapSpriteForRuntimePlataform shows the mobile sprite
+    [Fact] // SwapSpriteForRuntimePlataform shows the mobile sprite
     public void SwapSpriteShowsMobile()
     {
         Engine.Reset();
@@ -195,7 +195,7 @@ public class ScreenTests
         Assert.Same(b, Make<SwapSpriteForRuntimePlataform>("m_SpriteMobile", b).GetComponent<SpriteRenderer>().sprite);
     }
 
-    [Fact] // Job 38: OrientTransform turns local up toward its vector
+    [Fact] // OrientTransform turns local up toward its vector
     public void OrientTransformTurnsUp()
     {
         Engine.Reset();
@@ -204,7 +204,7 @@ public class ScreenTests
         Near(0.7071f, 0.7071f, 0, o.transform.rotation * Vector3.up);
     }
 
-    [Theory] // Job 38: OffsetTransform mirrors the offset once, or every frame with update
+    [Theory] // OffsetTransform mirrors the offset once, or every frame with update
     [InlineData(false, -2, -1)]
     [InlineData(true, -4, 0)]
     public void OffsetTransformMirrors(bool update, float x, float y)
@@ -219,7 +219,7 @@ public class ScreenTests
         Near(x, y, 0, o.localPosition);
     }
 
-    [Fact] // Job 38: KeepScaleAndOrientationConstants: kept scale over the parent's (0 on a zero axis)
+    [Fact] // KeepScaleAndOrientationConstants: kept scale over the parent's (0 on a zero axis)
     public void KeepScaleUnderParent()
     {
         Engine.Reset();
@@ -231,7 +231,7 @@ public class ScreenTests
         Near(0.5f, 0.25f, 0, child.localScale);
     }
 
-    [Fact] // Job 38: GameObjectLifeTimeEvents: awake once, onEnable/onDisable on each change
+    [Fact] // GameObjectLifeTimeEvents: awake once, onEnable/onDisable on each change
     public void LifeTimeEvents()
     {
         Engine.Reset();
@@ -242,7 +242,7 @@ public class ScreenTests
         Assert.Equal("aede", string.Concat(log));
     }
 
-    [Fact] // Job 38: ProxyInvoke.Inoke fires every listener
+    [Fact] // ProxyInvoke.Inoke fires every listener
     public void ProxyInvokeFires()
     {
         Engine.Reset();
@@ -253,7 +253,7 @@ public class ScreenTests
         Assert.Equal("xy", string.Concat(log));
     }
 
-    [Fact] // Job 38: InvokeOnTouch: on a touch begin, each frame the mouse is held, never with input off
+    [Fact] // InvokeOnTouch: on a touch begin, each frame the mouse is held, never with input off
     public void InvokeOnTouchFires()
     {
         Engine.Reset();
@@ -272,7 +272,7 @@ public class ScreenTests
         Assert.Equal(3, log.Count);
     }
 
-    [Theory] // Job 38: InvokeEventsOnInput clicks its button and fires its events on a listed button, or any key
+    [Theory] // InvokeEventsOnInput clicks its button and fires its events on a listed button, or any key
     [InlineData(false, "bc", "bc")]
     [InlineData(true, "", "bc")]
     public void InvokeEventsOnInputFires(bool anyKey, string afterButton, string afterKey)
@@ -290,7 +290,7 @@ public class ScreenTests
         Assert.Equal(afterKey, string.Concat(log));
     }
 
-    [Theory] // Job 38: AutoRebuildLayout asks to rebuild its rect after the delay, forced or marked
+    [Theory] // AutoRebuildLayout asks to rebuild its rect after the delay, forced or marked
     [InlineData(0, true)]
     [InlineData(2, false)]
     public void AutoRebuildAsks(int delay, bool immediate)
@@ -326,7 +326,7 @@ public class ScreenTests
         return sr;
     }
 
-    [Fact] // Job 38: EventSensitiveScrollRect scrolls to a selected entry below the view, then above
+    [Fact] // EventSensitiveScrollRect scrolls to a selected entry below the view, then above
     public void ScrollFollowsSelection()
     {
         Engine.Reset();
@@ -338,7 +338,7 @@ public class ScreenTests
         Assert.Equal(1, sr.normalizedPosition.y, 3);
     }
 
-    [Theory] // Job 38 rests on it: the scroll target is clamped to the content's ends
+    [Theory] // The scroll target is clamped to the content's ends
     [InlineData(1, -525, 0)]
     [InlineData(0, 50, 1)]
     public void ScrollClamps(float start, float itemY, float expected)
@@ -356,7 +356,7 @@ public class ScreenTests
         public void OnPointerExit(PointerEventData e) => log.Add("out");
     }
 
-    [Fact] // Job 38: VRCursor follows the mouse, enters, clicks and leaves a button; a click outside does nothing
+    [Fact] // VRCursor follows the mouse, enters, clicks and leaves a button; a click outside does nothing
     public void VRCursorUsesButton()
     {
         Engine.Reset();
