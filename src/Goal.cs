@@ -245,9 +245,9 @@ public class Goal : Module
             UpdateAppearance();
             if(m_State && particles)
             {
-                var cache = Instantiate(particles, transform);
-                cache.startColor = particleColorPallet.Get(index);
-                Destroy(cache.gameObject, cache.main.duration);
+                var effect = Instantiate(particles, transform);
+                effect.startColor = particleColorPallet.Get(index);
+                Destroy(effect.gameObject, effect.main.duration);
             }
 
             foreach (var go in m_EnableIfCompleted)

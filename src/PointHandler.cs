@@ -90,17 +90,17 @@ public class PointHandler : MonoBehaviour, IDragHandler, IPointerUpHandler, IPoi
 		case 2:
 			Vector2 b = cursor - origin;
 			Vector2 a = target - origin;
-			float dot2 = Vector2.Dot(b, a);
-			float dot1 = Vector2.Dot(a, a);
+			float projection = Vector2.Dot(b, a);
+			float lengthSquared = Vector2.Dot(a, a);
 			// Projects the cursor onto the origin to target line, so the point only follows along
 			// that line.
-			trace = (dot2 / dot1 * a);
-			float dot0 = trace.sqrMagnitude;
+			trace = (projection / lengthSquared * a);
+			float traceSquared = trace.sqrMagnitude;
 			// Less than 0.4 units along the line (squared 0.16), or behind the origin, counts as
 			// letting go; within 0.05 of the target the move is made.
-			if (dot2 > 0f && dot0 > 0.16f) {
-				dot0 = (a.magnitude - Mathf.Sqrt(dot0));
-				if (dot0 < 0.05f) {
+			if (projection > 0f && traceSquared > 0.16f) {
+				float remaining = a.magnitude - Mathf.Sqrt(traceSquared);
+				if (remaining < 0.05f) {
 					Rules.instance.MovePoint(this.direction);
 					state = 4;
 				}
@@ -139,7 +139,7 @@ public class PointHandler : MonoBehaviour, IDragHandler, IPointerUpHandler, IPoi
 
 	public void OnDrag(PointerEventData eventData) {
         if (WillIgnoreEvent(eventData)) return;
-		cursor = (Vector2)Camera.main.ScreenToWorldPoint(eventData.position);
+		cursor = Camera.main.ScreenToWorldPoint(eventData.position);
 	}
 
 	public void OnPointerUp(PointerEventData eventData) {
@@ -148,7 +148,7 @@ public class PointHandler : MonoBehaviour, IDragHandler, IPointerUpHandler, IPoi
 	}
 	public void OnPointerDown(PointerEventData eventData) {
         if (WillIgnoreEvent(eventData)) return;
-        cursor = (Vector2)Camera.main.ScreenToWorldPoint(eventData.position);
+        cursor = Camera.main.ScreenToWorldPoint(eventData.position);
         state = 1;
 		driver = this;
         Rules.instance.SelectQuadrant(point.quadrant);

@@ -22,10 +22,10 @@ public class ScreenPercentage : MonoBehaviour
 	
 	private void Update () 
 	{
-		var width = Screen.width;
-		var Width = _bounds.width;
+		var screenWidth = Screen.width;
+		var spriteWidth = _bounds.width;
 		// percent is a fraction of the screen width: 1080 * 0.5 / 1080 gives 0.5. The scale never
 		// exceeds 1.
-		_transform.localScale = Vector3.one * Mathf.Clamp01(width*percent/Width);
+		_transform.localScale = Vector3.one * Mathf.Clamp01(screenWidth*percent/spriteWidth);
 	}
 }

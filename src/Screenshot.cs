@@ -100,21 +100,21 @@ public class Screenshot : MonoBehaviour
 	/// <returns>The simple shot.</returns>
 	public static Texture2D TakeSimpleShot(float resScale = 2f)
 	{
-		var renderer = FindObjectOfType<Camera>();
+		var camera = FindObjectOfType<Camera>();
 		int resWidth = (int)(Screen.width * resScale);
 		// With the default scale of 2, a 1920x1080 screen is captured at 3840x2160.
 		int resHeight = (int)(Screen.height * resScale);
 		RenderTexture rt = new RenderTexture(resWidth, resHeight, 24);
-		renderer.targetTexture = rt;
+		camera.targetTexture = rt;
 		     
 
 		Texture2D image = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
 
-		renderer.Render();
+		camera.Render();
 		RenderTexture.active = rt;
 		image.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
 		image.Apply();
-		renderer.targetTexture = null;
+		camera.targetTexture = null;
 		RenderTexture.active = null;
 		DestroyImmediate(rt);          
 

@@ -49,9 +49,9 @@ public abstract class Transition : MonoBehaviour
 	/// </summary>
 	static IEnumerator ReloadScene_Function(string sceneName)
 	{
-		int current = SceneManager.sceneCount;
+		int sceneCount = SceneManager.sceneCount;
 
-		if (current == 1)
+		if (sceneCount == 1)
 		{
 			yield return SceneManager.LoadSceneAsync(sceneName);
 		}
@@ -86,18 +86,18 @@ public abstract class Transition : MonoBehaviour
 	{
 		Go.clearTweens();
 
-		string current = SceneManager.GetActiveScene().name;
+		string sceneName = SceneManager.GetActiveScene().name;
 		
 		if (!Transition.current)
 		{
-			CoroutinesMananger.Start(ReloadScene_Function(current));
+			CoroutinesMananger.Start(ReloadScene_Function(sceneName));
 		}
 		else
 		{
 			DisableInput();
 
 			Transition.current.reload = true;
-			Transition.current.BeginTransitionTo(current);
+			Transition.current.BeginTransitionTo(sceneName);
 		}
 	}
 

@@ -9,7 +9,7 @@ public class Trap : Module
     /// Shared across all traps; a blast touches at most 16 colliders, and any beyond that are
     /// ignored.
     /// </summary>
-    private static Collider2D[] shaderedColliders = new Collider2D[16];
+    private static Collider2D[] sharedColliders = new Collider2D[16];
 
     public override void OnCursorEnter(Player cursor)
     {
@@ -32,10 +32,10 @@ public class Trap : Module
         var effect = Instantiate(m_BlastPrefab, transform, false);
         Destroy(effect.gameObject, m_BlastPrefab.main.duration);
 
-        var count = Physics2D.OverlapCircleNonAlloc(transform.position, m_Radius, shaderedColliders, m_Filter);
+        var count = Physics2D.OverlapCircleNonAlloc(transform.position, m_Radius, sharedColliders, m_Filter);
         for (int i = 0; i < count; i++)
         {
-            var entity = shaderedColliders[i].GetComponent<Goal>();
+            var entity = sharedColliders[i].GetComponent<Goal>();
             if (entity)
             {
                 entity.SetState(false);

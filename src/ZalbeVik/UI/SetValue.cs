@@ -27,11 +27,11 @@ namespace ZalbeVik.UI
 			_component = null;
 			// component must be a full type name including its namespace, as Assembly.GetType
 			// needs.
-			Type InputType = FindType(component);
-			if (InputType == null)
+			Type componentType = FindType(component);
+			if (componentType == null)
 				return;
-			_component = this.GetComponent(InputType);
-			PropertyInfo property = InputType.GetProperty(member);
+			_component = this.GetComponent(componentType);
+			PropertyInfo property = componentType.GetProperty(member);
 			// A property is preferred, then a field, then a one-argument method, each only if its
 			// type equals the chosen value's type.
 			if (property != null && property.PropertyType == GetTypeOf(value))
@@ -40,7 +40,7 @@ namespace ZalbeVik.UI
 				return;
 			}
 
-			FieldInfo field = InputType.GetField(member);
+			FieldInfo field = componentType.GetField(member);
 			if (field != null && field.FieldType == GetTypeOf(value))
 			{
 				_member = field;
@@ -48,7 +48,7 @@ namespace ZalbeVik.UI
 			}
 
 			// For methods only the parameter type is matched, not the return type.
-			MethodInfo method = InputType.GetMethod(member, new [] {GetTypeOf(value)});
+			MethodInfo method = componentType.GetMethod(member, new [] {GetTypeOf(value)});
 			if (method != null)
 			{
 				_member = method;
