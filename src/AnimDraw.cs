@@ -124,7 +124,7 @@ public class AnimDraw : MonoBehaviour, IAnimable {
                 if (!pathAnim) continue;
                 // Drawn outward from this location, reversed when the path starts at the other
                 // end.
-                pathAnim.reversed = path.start == target.transform ? false : true;
+                pathAnim.reversed = path.start != target.transform;
                 pathAnim.enabled = true;
                 var loc = kv.Key;
                 var locAnim = loc.GetComponent<AnimLocation>();

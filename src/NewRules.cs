@@ -580,13 +580,13 @@ public class NewRules : MonoBehaviour
         Camera camera = Camera.main;
         Transform transform = camera.transform;
         float time = 0;
-        var inerp = GoTweenUtils.easeFunctionForType(m_CameraAnimEase);
+        var ease = GoTweenUtils.easeFunctionForType(m_CameraAnimEase);
         // time is the elapsed time and j is the eased fraction from 0 to 1. Input stays paused for
         // the whole pan, and the last frame may slightly overshoot the duration.
         while (time <= m_CameraAnimDuration)
         {
             time += Time.deltaTime;
-            float j = inerp(time, 0, 1, m_CameraAnimDuration);
+            float j = ease(time, 0, 1, m_CameraAnimDuration);
             camera.orthographicSize = Mathf.Lerp(lastCameraParams.orthographicSize, currentCameraParams.orthographicSize, j);
             transform.localPosition = Vector3.Lerp(lastCameraParams.position, currentCameraParams.position, j);
             transform.localRotation = Quaternion.Slerp(lastCameraParams.rotation, currentCameraParams.rotation, j);
@@ -774,7 +774,6 @@ public class NewRules : MonoBehaviour
         Camera camera = Camera.main;
         camera.tag = "Untagged";
         camera.depth = -1;
-        float wait = duration;
         var asyncOperation = SceneManager.LoadSceneAsync(nextLevel, LoadSceneMode.Additive);
         Scene toUnload = SceneManager.GetActiveScene();
         {
@@ -798,7 +797,7 @@ public class NewRules : MonoBehaviour
         Destroy(camera.gameObject);
         Scene loaded = SceneManager.GetSceneByName(nextLevel);
         SceneManager.SetActiveScene(loaded);
-        yield return new WaitForSeconds(wait);
+        yield return new WaitForSeconds(duration);
         yield return SceneManager.UnloadSceneAsync(toUnload);
         if (instance && instance.m_TutorialTextAnimator)
         {
@@ -886,8 +885,7 @@ public class NewRules : MonoBehaviour
         m_Final.SetActive(true);
         m_Final.GetComponent<Animator>().SetBool("Show", true);
 
-        var level = this.gameObject.scene;
-        var levelName = level.name;
+        var levelName = this.gameObject.scene.name;
         var ldata = LevelDataHelper.GetLevelDataByName(levelName);
         // Keeps the best score across runs. The time is averaged in, not replaced.
         ldata.points = Mathf.Max(ldata.points, m_Points);

@@ -460,10 +460,9 @@ public class Player : MonoBehaviour {
 		trail.lineRenderer = lineRenderer;
 		var gradient = lineRenderer.colorGradient;
 		var keys = gradient.colorKeys;
-		Color mColor = unsyncedColor;
 		// Both ends of the line's gradient use the unsynced colour, which requires at least two
 		// colour keys.
-		keys[1].color = keys[0].color = mColor;
+		keys[1].color = keys[0].color = unsyncedColor;
 		gradient.colorKeys = keys;
 		lineRenderer.colorGradient = gradient;
 		trail.player = this;
@@ -594,10 +593,10 @@ public class Player : MonoBehaviour {
 			wait = true;
 
 			ExitLocation();
-			Player collidingWith;
-			if (m_LockLocations.TryGetValue(neightbor, out collidingWith)) {
+			Player otherPlayer;
+			if (m_LockLocations.TryGetValue(neightbor, out otherPlayer)) {
 				behareCollision = true;
-				collidingWith.behareCollision = true;
+				otherPlayer.behareCollision = true;
 			}
 			else {
 				m_LockLocations.Add(neightbor, this);

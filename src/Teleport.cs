@@ -37,10 +37,7 @@ public class Teleport : Module
         {
             if (otherPlayer.wait)
             {
-                if (otherPlayer.wait)
-                {
-                    otherPlayer.behareCollision = true;
-                }
+                otherPlayer.behareCollision = true;
             }
             else
             {
@@ -49,10 +46,10 @@ public class Teleport : Module
                     Sonorize2D.Play(takingPlace, otherPlayer.transform.position, 1f);
                 }
 
-                var unlockerLocation = otherPlayer.lastLocation;
+                var previousLocation = otherPlayer.lastLocation;
                 // The occupant moves out through the neighbour of the spawn that it entered from.
-                var toUnlockerIndex = targetLocation.IndexOfOther(unlockerLocation);
-                otherPlayer.Move(toUnlockerIndex, targetLocation.order[toUnlockerIndex], true);
+                var toPreviousIndex = targetLocation.IndexOfOther(previousLocation);
+                otherPlayer.Move(toPreviousIndex, targetLocation.order[toPreviousIndex], true);
             }
         }
 
