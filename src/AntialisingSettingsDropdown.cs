@@ -56,14 +56,11 @@ public class AntialisingSettingsDropdown : MonoBehaviour
             throw new System.NullReferenceException("Dropdown must be assigned for the QualitySettingsDropdown script");
         }
 
-        int i = 0;
-
         var options = new System.Collections.Generic.List<Dropdown.OptionData>();
 
         foreach (var name in antialisingNames)
         {
             options.Add(new Dropdown.OptionData(name));
-            ++i;
         }
 
         // The listener is attached before value is set, so loading the stored level can also apply

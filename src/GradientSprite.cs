@@ -55,7 +55,7 @@ public class GradientSprite : MonoBehaviour {
 		for (int i=0; i<m_Steps; ++i) {
 			// t runs from 0 up to (steps-1)/steps, so the last key is never sampled exactly; with
 			// 256 steps the last t is about 0.996.
-			float t = (float)i / (float)m_Steps;
+			float t = (float)i / m_Steps;
 			colors[i] = m_Gradient.Evaluate(t);
 		}
 

@@ -29,7 +29,7 @@ public class JoinedCursorsAnim : MonoBehaviour
         }
         for (int i = 0; i < len; i++)
         {
-            vectors[i] = (Vector3)transform.GetChild(i).localPosition - pos;
+            vectors[i] = transform.GetChild(i).localPosition - pos;
         }
         material.SetInt("_Length", len);
         material.SetVectorArray("_Vectors", vectors);
