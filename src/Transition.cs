@@ -88,7 +88,7 @@ public abstract class Transition : MonoBehaviour
 
 		string sceneName = SceneManager.GetActiveScene().name;
 		
-		if (!Transition.current)
+		if (!current)
 		{
 			CoroutinesMananger.Start(ReloadScene_Function(sceneName));
 		}
@@ -96,8 +96,8 @@ public abstract class Transition : MonoBehaviour
 		{
 			DisableInput();
 
-			Transition.current.reload = true;
-			Transition.current.BeginTransitionTo(sceneName);
+			current.reload = true;
+			current.BeginTransitionTo(sceneName);
 		}
 	}
 
